@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour with no fields or callbacks.
+/// </summary>
+public class MapRoot : MonoBehaviour
+{
+
+
+   
+}
