@@ -1,0 +1,6 @@
+namespace CommonWorkFlow
+{
+    public delegate void Callback();
+
+    public delegate void Callback<T>(T arg);
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace CommonWorkFlow
+{
+    public static class TimeHelper
+    {
+        /// <summary>
+        /// Target frame rate.
+        /// </summary>
+        public const int GameIndex = 60;
+
+        public static DateTime GetCurrentTime()
+        {
+            return DateTime.Now;
+        }
+    }
+}
