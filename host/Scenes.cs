@@ -52,6 +52,7 @@ namespace Host
             LoadingScene loading = canvas.Add<LoadingScene>();
             loading.mySlider = Go("Slider", canvas.transform, true).Add<Slider>();
             loading.Image = Img(canvas.transform, "Image");
+            loading.Image.color = new Color(1, 1, 1, 0);
             loading.m_LerpCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(3, 1));
         }
 
