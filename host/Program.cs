@@ -85,13 +85,21 @@ namespace Host
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>The object at a hierarchy path (root/child/...), active or not.</summary>
+        /// <summary>The object at a hierarchy path (root/child/...), active or not. A part NAME#K is the
+        /// K-th child of that name (the game's lines are all "line(Clone)": line 2 is line(Clone)#2).</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = path.Split('/');
             foreach (GameObject root in Player.Roots().Where(r => r.name == parts[0]))
             {
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+                Transform t = root.transform;
+                for (int i = 1; i < parts.Length && t != null; i++)
+                {
+                    int hash = parts[i].LastIndexOf('#');
+                    string name = hash > 0 ? parts[i].Substring(0, hash) : parts[i];
+                    int k = hash > 0 ? int.Parse(parts[i].Substring(hash + 1)) : 1;
+                    t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == name).Skip(k - 1).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             return null;
