@@ -483,10 +483,10 @@ public class GameMgr : MonoBehaviour
                 for (int i = 1; i < 3; i++)
                 {
                     // This overwrites curLevelInfo with a future level's row, and that row stays
-                    // after the loop. It also throws if level + i has no row, for example near
-                    // maxLevel.
+                    // after the loop. Near maxLevel, level + i may have no row: it is skipped and
+                    // curLevelInfo is left null.
                     curLevelInfo = GameDataMgr.getInst().levelData.getConfigByLv(level + i);
-                    if (curLevelInfo.unlockBeltID > 0 && getEngineInfo(curLevelInfo.unlockBeltID) == null)
+                    if (curLevelInfo != null && curLevelInfo.unlockBeltID > 0 && getEngineInfo(curLevelInfo.unlockBeltID) == null)
                     {
                         createEngineInfo(curLevelInfo.unlockBeltID);
                         BeltScroll.getInst().unlockEngine(curLevelInfo.unlockBeltID, level + i);

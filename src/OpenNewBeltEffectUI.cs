@@ -21,7 +21,7 @@ public class OpenNewBeltEffectUI : MonoBehaviour
     /// </summary>
     public void init(int id)
     {
-		Transform creTrans = Resources.Load<Transform>("Prefabs/emoji/emoji" + id + "_2");
+		Transform creTrans = Resources.Load<Transform>("Prefabs/emoji/emoji" + (id <= 40 ? id : 28) + "_2");
 		creamImg.sprite = PPTextureManage.getInstance().LoadAtlasSprite("emojiTexGroup", creTrans.GetComponent<SpriteRenderer>().sprite.name);
 		ani.Play();
 		// The effect destroys its own object 2.3 seconds after the animation starts.
