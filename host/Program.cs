@@ -114,7 +114,13 @@ namespace Host
             if (b == null) return "no button at " + path;
             if (!b.IsActive()) return "not active: " + path;
             if (!b.IsInteractable()) return "not interactable: " + path;
-            b.onClick.Invoke();
+            try { b.onClick.Invoke(); }
+            catch (Exception e)
+            {
+                // As the EventSystem does, a script's exception is logged and the game goes on.
+                Player.Exceptions.Add(e);
+                Debug.LogError(e.ToString());
+            }
             return "clicked " + path;
         }
 
