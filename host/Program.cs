@@ -85,22 +85,33 @@ namespace Host
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>The object at a hierarchy path (root/child/...), active or not. A part NAME#K is the
-        /// K-th child of that name (the game's lines are all "line(Clone)": line 2 is line(Clone)#2).</summary>
+        /// <summary>
+        /// The object at a hierarchy path (root/child/...), active or not. Among siblings of one name
+        /// (the lines are all line(Clone)) it takes the first that holds the rest of the path, or
+        /// the K-th of them when the part reads NAME#K.
+        /// </summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
             foreach (GameObject root in Player.Roots().Where(r => r.name == parts[0]))
             {
-                Transform t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    int hash = parts[i].LastIndexOf('#');
-                    string name = hash > 0 ? parts[i].Substring(0, hash) : parts[i];
-                    int k = hash > 0 ? int.Parse(parts[i].Substring(hash + 1)) : 1;
-                    t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == name).Skip(k - 1).FirstOrDefault();
-                }
+                Transform t = Walk(root.transform, parts, 1);
                 if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        static Transform Walk(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t;
+            int hash = parts[i].LastIndexOf('#');
+            string name = hash > 0 ? parts[i].Substring(0, hash) : parts[i];
+            int k = hash > 0 ? int.Parse(parts[i].Substring(hash + 1)) : 0, seen = 0;
+            for (int c = 0; c < t.childCount; c++)
+            {
+                if (t.GetChild(c).name != name || (k > 0 && ++seen != k)) continue;
+                Transform found = Walk(t.GetChild(c), parts, i + 1);
+                if (found != null) return found;
             }
             return null;
         }
