@@ -103,11 +103,11 @@ public class ArchiveMgr : MonoBehaviour {
 		else
         {
 			// clearSave starts a fresh archive even when a file exists.
-			if(BS.hasFile(path)&&clearSave==false)
+			if(BS.hasFile(path)&&clearSave==false&&(curArchive = BS.DeserializeObject(path))!=null)
             {
-				// DeserializeObject returns null when the file holds another type, and curArchive
-				// is then null. SaveArchive skips null, so nothing is written back.
-				curArchive = BS.DeserializeObject(path);
+				// DeserializeObject returns null when the file holds another type: such a file is
+				// refused and a fresh archive starts below, as without a file. The first save in the
+				// scene named game then replaces it.
 				return curArchive;
 			}
 			else

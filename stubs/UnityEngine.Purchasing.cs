@@ -35,6 +35,9 @@ namespace UnityEngine.Purchasing
         /// <summary>For tests only: the store treats the product as paid from now on.</summary>
         public static void MarkPaid(string productId) { paid.Add(productId); }
 
+        /// <summary>For tests only: a new player's account, nothing paid.</summary>
+        public static void Reset() { paid.Clear(); }
+
         internal static bool IsPaid(string productId) { return paid.Contains(productId); }
     }
 
