@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +16,68 @@ public class AdsTests
         Assert.True(SDKSupervisorDemo._ins.HasScreenADS);
         Game.Do("sdk {\"function\":\"receivedAdMsg\",\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":0}");
         Assert.False(SDKSupervisorDemo._ins.HasVideoADS(1000));
+        Sdk("\"msgType\":0,\"adType\":0,\"adPlace\":0,\"hasAd\":1");
+        Assert.True(SDKSupervisorDemo._ins.HasBanner);
+        Game.Do("sdk {\"function\":\"noSuchFunction\",\"msgType\":0}");
+        Assert.Contains(Player.Log, l => l.StartsWith("Error:") && l.Contains("noSuchFunction"));
+        Assert.True(SDKSupervisorDemo._ins.HasBanner);
+        Game.NoExceptions();
+    }
+
+    static void Sdk(string msg) { Game.Do("sdk {\"function\":\"receivedAdMsg\"," + msg + "}"); }
+
+    /// <summary>A launched game with the tip that pays four minutes of line 1 open.</summary>
+    static GameMgr OfflineTip()
+    {
+        Game.Launch();
+        Game.Agree();
+        GameUIMgr.getInst().openTip(TipType.offLineTip, state => { }, 240);
+        return GameMgr.getInst();
+    }
+
+    [Fact]
+    public void VideoRequestIsLoggedClearsItsPlaceAndItsRewardPaysOnce()
+    {
+        GameMgr mgr = OfflineTip();
+        string twice = (mgr.getOffLineGold(240) * 2).ToString();
+        Sdk("\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":1");
+        Game.Do("wait 1");
+        Assert.Equal("clicked Canvas/commonTip/tip/sureButton2", Game.Do("click Canvas/commonTip/tip/sureButton2"));
+        Assert.Contains("SDK call cc({\"adType\":2,\"adPlace\":1000})", Player.Log);
+        Assert.False(SDKSupervisorDemo._ins.HasVideoADS(1000));
+        Sdk("\"msgType\":1,\"adType\":2,\"reward\":0");
+        Assert.Equal("0", mgr.gold.ToString());
+        Sdk("\"msgType\":1,\"adType\":2,\"reward\":1");
+        Assert.Equal(twice, mgr.gold.ToString());
+        Sdk("\"msgType\":1,\"adType\":2,\"reward\":1");
+        Assert.Equal(twice, mgr.gold.ToString());
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void InterstitialEndPaysTheTipOnceAndItsCooldownCountsDownThroughTheScheduler()
+    {
+        GameMgr mgr = OfflineTip();
+        string earned = mgr.getOffLineGold(240).ToString();
+        SDKSupervisorDemo sdk = SDKSupervisorDemo._ins;
+        Sdk("\"msgType\":0,\"adType\":1,\"adPlace\":1,\"hasAd\":1");
+        Game.Do("click Canvas/commonTip/tip/sureButton");
+        Assert.Equal("cc({\"adType\":1,\"adPlace\":1})", Player.SdkCalls.Last());
+        Assert.False(sdk.HasScreenADS);
+        Assert.Equal("0", mgr.gold.ToString());
+        Sdk("\"msgType\":2,\"adType\":1,\"adPlayStatus\":0");
+        Assert.Equal(earned, mgr.gold.ToString());
+        Sdk("\"msgType\":2,\"adType\":1,\"adPlayStatus\":0");
+        Assert.Equal(earned, mgr.gold.ToString());
+
+        // Nothing in play starts the cooldown (ShowADS(1, place) stops at CaculateUnluck): started by hand.
+        FieldInfo canShow = typeof(SDKSupervisorDemo).GetField("CanScreenASDShow", BindingFlags.NonPublic | BindingFlags.Instance);
+        canShow.SetValue(sdk, false);
+        typeof(SDKSupervisorDemo).GetMethod("loopAdsShowCD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sdk, null);
+        Game.Do("wait 28.5");
+        Assert.False((bool)canShow.GetValue(sdk));
+        Game.Do("wait 1");
+        Assert.True((bool)canShow.GetValue(sdk));
         Game.NoExceptions();
     }
 }

@@ -14,6 +14,7 @@ static class Game
     public static Options Options(bool fresh = true)
     {
         Options o = new Options { Data = Path.Combine(Path.GetTempPath(), "idlefactory-tests", Guid.NewGuid().ToString("N")) };
+        UnityEngine.Purchasing.FakeStore.Reset();
         return o;
     }
 
@@ -32,5 +33,15 @@ static class Game
     public static string Text(string path) { return Find(path).GetComponent<Text>().text; }
     public static bool Active(string path) { GameObject go = Find(path); return go != null && go.activeInHierarchy; }
     public static void Agree() { Assert.Equal("clicked Canvas/secretUI/startUI/askbg/agreeBtn", Do("click Canvas/secretUI/startUI/askbg/agreeBtn")); }
+    /// <summary>Changes the archive saved under o.Data through BinarySaver (time away, an older game), a new one if none.</summary>
+    public static void EditArchive(Options o, Action<Archive> edit)
+    {
+        string file = Path.Combine(o.Data, "AAAA");
+        BinarySaver saver = new BinarySaver();
+        Archive a = File.Exists(file) ? saver.DeserializeObject(file) : new Archive { loginNum = 1, secretAgree = true, lastOffLineTime = DateTime.Now.Ticks, preLoginDay = DateTime.Now.ToString("yyyyMMdd") };
+        edit(a);
+        Directory.CreateDirectory(o.Data);
+        saver.SerializeObject(a, file);
+    }
     public static void NoExceptions() { Assert.Empty(Player.Exceptions.Select(e => e.ToString())); }
 }
