@@ -135,13 +135,14 @@ public class EventTests
         Game.Do("wait 11.1");
         Assert.Equal("+60", Game.Text(Ads + "/timeText"));
         Game.Do(Ready(1000));
-        Game.Do("click " + Ads);
+        Game.Do("wait 1");
+        Assert.Equal("clicked " + Ads, Game.Do("click " + Ads));
         Game.Do(Reward);
         Game.Do("wait 1");
-        Assert.Equal("94:36", Buffs()[0]);
+        Assert.Equal("94:35", Buffs()[0]);
         Game.Do("quit");
         Game.Launch(o);
-        Assert.Equal(("94:36", 2), (Buffs()[0], Line(2).sellScale));
+        Assert.Equal(("94:35", 2), (Buffs()[0], Line(2).sellScale));
         Game.NoExceptions();
     }
 
