@@ -61,8 +61,9 @@ namespace Host
                 case "click": result = Click(arg); break;
                 case "drag": result = Drag(arg.Split(' ').Select(F).ToArray()); break;
                 case "sdk":
-                    UnityEngine.Object.FindObjectOfType<AndroidSDKMsgHandler>().SendMessage("ReceiveMessage", arg);
-                    result = string.Empty;
+                    AndroidSDKMsgHandler handler = UnityEngine.Object.FindObjectOfType<AndroidSDKMsgHandler>();
+                    if (handler != null) handler.SendMessage("ReceiveMessage", arg);
+                    result = handler != null ? string.Empty : "nothing receives the SDK's messages yet";
                     break;
                 case "pause":
                     Player.SendToAll("OnApplicationPause", true);
