@@ -9,12 +9,12 @@ public class AdsTests
     public void SdkMessagesSetAndClearAdAvailabilityPerPlace()
     {
         Game.Launch();
-        Game.Do("sdk {\"function\":\"receivedAdMsg\",\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":1}");
+        Game.Do(Game.Ready(1000));
         Assert.True(SDKSupervisorDemo._ins.HasVideoADS(1000));
         Assert.False(SDKSupervisorDemo._ins.HasVideoADS(2000));
-        Game.Do("sdk {\"function\":\"receivedAdMsg\",\"msgType\":0,\"adType\":1,\"adPlace\":1,\"hasAd\":1}");
+        Sdk("\"msgType\":0,\"adType\":1,\"adPlace\":1,\"hasAd\":1");
         Assert.True(SDKSupervisorDemo._ins.HasScreenADS);
-        Game.Do("sdk {\"function\":\"receivedAdMsg\",\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":0}");
+        Sdk("\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":0");
         Assert.False(SDKSupervisorDemo._ins.HasVideoADS(1000));
         Sdk("\"msgType\":0,\"adType\":0,\"adPlace\":0,\"hasAd\":1");
         Assert.True(SDKSupervisorDemo._ins.HasBanner);
@@ -24,7 +24,7 @@ public class AdsTests
         Game.NoExceptions();
     }
 
-    static void Sdk(string msg) { Game.Do("sdk {\"function\":\"receivedAdMsg\"," + msg + "}"); }
+    static void Sdk(string fields) { Game.Do(Game.AdMessage(fields)); }
 
     /// <summary>A launched game with the tip that pays four minutes of line 1 open.</summary>
     static GameMgr OfflineTip()
@@ -40,16 +40,16 @@ public class AdsTests
     {
         GameMgr mgr = OfflineTip();
         string twice = (mgr.getOffLineGold(240) * 2).ToString();
-        Sdk("\"msgType\":0,\"adType\":2,\"adPlace\":1000,\"hasAd\":1");
+        Game.Do(Game.Ready(1000));
         Game.Do("wait 1");
-        Assert.Equal("clicked Canvas/commonTip/tip/sureButton2", Game.Do("click Canvas/commonTip/tip/sureButton2"));
+        Game.Click("Canvas/commonTip/tip/sureButton2");
         Assert.Contains("SDK call cc({\"adType\":2,\"adPlace\":1000})", Player.Log);
         Assert.False(SDKSupervisorDemo._ins.HasVideoADS(1000));
         Sdk("\"msgType\":1,\"adType\":2,\"reward\":0");
         Assert.Equal("0", mgr.gold.ToString());
-        Sdk("\"msgType\":1,\"adType\":2,\"reward\":1");
+        Game.Do(Game.Reward);
         Assert.Equal(twice, mgr.gold.ToString());
-        Sdk("\"msgType\":1,\"adType\":2,\"reward\":1");
+        Game.Do(Game.Reward);
         Assert.Equal(twice, mgr.gold.ToString());
         Game.NoExceptions();
     }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,33 +9,13 @@ using Xunit;
 public class EventTests
 {
     const string Btn = "Canvas/eventUI/eventBtn", Sure = "Canvas/commonTip/tip/sureButton", Ads = "Canvas/eventUI/eventBtnAds";
-    const string Reward = "sdk {\"function\":\"receivedAdMsg\",\"msgType\":1,\"adType\":2,\"reward\":1}";
-    internal static string Ready(int place) { return "sdk {\"function\":\"receivedAdMsg\",\"msgType\":0,\"adType\":2,\"adPlace\":" + place + ",\"hasAd\":1}"; }
-
-    internal static Host.Options Launch(int guide, Action<Archive> edit = null)
+    /// <summary>Launches the saved game at the guide step: level 2, lines 1 (belt level 2) and 2 running.</summary>
+    static Host.Options Launch(int guide, Action<Archive> edit = null)
     {
-        Host.Options o = Game.Options();
-        Directory.CreateDirectory(o.Data);
-        Archive a = new Archive { level = 2, needExp = "900000", loginNum = 3, secretAgree = true, guideIndex = guide, birthDay = DateTime.Now.ToString("yyyyMMdd"), lastOffLineTime = DateTime.Now.Ticks, buffLst = new List<EventBuffInfo>() };
-        a.engineDic = new[] { 1, 2 }.ToDictionary(id => id, id => new EngineInfo { id = id, beltLv = 3 - id, earnLv = 1, productivityLv = 1, state = 2 });
-        edit?.Invoke(a);
-        new BinarySaver().SerializeObject(a, Path.Combine(o.Data, "AAAA"));
-        return Game.Launch(o);
+        return Game.Launch(Game.Saved(2, 2, a => { a.guideIndex = guide; a.engineDic[1].beltLv = 2; edit?.Invoke(a); }));
     }
 
-    internal static void Subscribe()
-    {
-        UnityEngine.Purchasing.FakeStore.MarkPaid("vip_monthly");
-        Game.Do("click Canvas/subscriptionUI/openBtn");
-        Game.Do("click Canvas/subscriptionUI/subscriptionPanel(Clone)/buyBtn");
-        Game.Do("wait 0.5");
-        Assert.True(GameMgr.getInst().subscriptionState);
-    }
-
-    internal static Engine Line(int id) { return BeltScroll.getInst().GetEngine(id); }
-    static void Until(string path) { for (int i = 0; i < 300 && !Game.Active(path); i++) Game.Do("wait 0.5"); Assert.True(Game.Active(path), path); }
     static string Icon() { return Game.Find(Btn + "/buffIcon").GetComponent<Image>().sprite.name; }
-    internal static string[] Buffs() { Transform t = Game.Find("Canvas/eventUI/buffList").transform; return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).Find("timeTxt").GetComponent<Text>().text).ToArray(); }
     static string Lang(int id) { return GameDataMgr.getInst().getLanguageTxt(id); }
     static string Msg() { return Game.Text("Canvas/commonTip/tip/msgTxt"); }
     static void TipSays(int id) { Assert.Equal(Lang(id), Msg()); }
@@ -50,8 +28,8 @@ public class EventTests
     public void GuideStep4TimerGivesSuperAccelerationForTwentySecondsThenNextOfferTimesOut()
     {
         Launch(4, a => a.superAccelerateNum = 2);
-        Until("BeltScroll/line(Clone)/buff4(Clone)");
-        Until(Btn);
+        Game.WaitFor("BeltScroll/line(Clone)/buff4(Clone)", 150);
+        Game.WaitFor(Btn, 150);
         Assert.Equal("bouns_04", Icon());
         Assert.Equal((true, false), (Game.Active(Btn + "/guidePointer(Clone)"), Game.Active(Btn + "/Image")));
         Game.Do("click " + Btn);
@@ -59,13 +37,13 @@ public class EventTests
         Game.Do("click " + Sure);
         Game.Do("wait 1");
         Assert.Equal((true, true), Effects());
-        Assert.Equal((-7f, 800, 4), (Line(1).beltIn.velocity, Line(1).beltIn.materialMachine.createCountMinute, Line(2).sellScale));
+        Assert.Equal((-7f, 800, 4), (Game.Line(1).beltIn.velocity, Game.Line(1).beltIn.materialMachine.createCountMinute, Game.Line(2).sellScale));
         Game.Do("wait 19.5");
         Assert.Equal((false, false), Effects());
-        Assert.Equal((Line(1).speed, 20, 1), (Line(1).beltIn.velocity, Line(1).beltIn.materialMachine.createCountMinute, Line(2).sellScale));
+        Assert.Equal((Game.Line(1).speed, 20, 1), (Game.Line(1).beltIn.velocity, Game.Line(1).beltIn.materialMachine.createCountMinute, Game.Line(2).sellScale));
         Assert.True(Game.Active("Canvas/evaluatePanel(Clone)"));   // the third super acceleration
         Assert.False(Game.Active(Btn));
-        Until(Btn);   // the next wait of 90 s
+        Game.WaitFor(Btn, 150);   // the next wait of 90 s
         Game.Do("wait 10.1");
         Assert.False(Game.Active(Btn));
         Game.NoExceptions();
@@ -76,35 +54,35 @@ public class EventTests
     {
         Launch(5);
         Queue(gameEventType.virusAccelerate);
-        Until(Btn);
+        Game.WaitFor(Btn, 150);
         Assert.Equal("bouns_01", Icon());
         Game.Do("click " + Btn);
         TipSays(23);
         Game.Do("click " + Sure);
-        Assert.Equal((-5f, -5f), (Line(1).beltIn.velocity, Line(2).beltIn.velocity));
+        Assert.Equal((-5f, -5f), (Game.Line(1).beltIn.velocity, Game.Line(2).beltIn.velocity));
         Queue(gameEventType.productivityAccelerate);
-        Until(Btn);
+        Game.WaitFor(Btn, 150);
         Game.Do("click " + Btn);
         TipSays(25);
         Game.Do("click " + Sure);
-        Assert.Equal((620, 3), (Line(2).beltIn.materialMachine.createCountMinute, Line(2).sellScale));
+        Assert.Equal((620, 3), (Game.Line(2).beltIn.materialMachine.createCountMinute, Game.Line(2).sellScale));
         // The third use wants a video (the ad marker shows) and gives the boost when it ends.
         Queue(gameEventType.mysteriousGift);
-        Until(Btn);
+        Game.WaitFor(Btn, 150);
         Assert.True(Game.Active(Btn + "/Image"));
-        Game.Do(Ready(2000));
+        Game.Do(Game.Ready(2000));
         Game.Do("click " + Btn);
         Assert.Contains("cc({\"adType\":2,\"adPlace\":2000})", Player.SdkCalls);
         Assert.False(Game.Active("Canvas/commonTip"));
-        Game.Do(Reward);
+        Game.Do(Game.Reward);
         TipSays(22);
         Game.Do("click " + Sure);
-        Assert.Equal("01:00", Buffs()[2]);
+        Assert.Equal("01:00", Game.Buffs()[2]);
         Game.Do("wait 6");
         Assert.Contains("\"+$1.8K\"", Game.Do("screen"));   // a gift sells as 6 items, x3 with productivity
         Game.Do("wait 55");
-        Assert.Empty(Buffs());
-        Assert.Equal((Line(1).speed, 20, 1, false), (Line(1).beltIn.velocity, Line(2).beltIn.materialMachine.createCountMinute, Line(2).sellScale, BeltScroll.getInst().havaGiffBuff));
+        Assert.Empty(Game.Buffs());
+        Assert.Equal((Game.Line(1).speed, 20, 1, false), (Game.Line(1).beltIn.velocity, Game.Line(2).beltIn.materialMachine.createCountMinute, Game.Line(2).sellScale, BeltScroll.getInst().havaGiffBuff));
         Game.NoExceptions();
     }
 
@@ -113,7 +91,7 @@ public class EventTests
     {
         Host.Options o = Launch(5);
         Queue(gameEventType.mysteriousStatue);
-        Until(Btn);
+        Game.WaitFor(Btn, 150);
         Game.Do("click " + Btn);
         TipSays(28);
         Assert.Equal("91.6K", Game.Text(Sure + "/earnbg/earnTxt"));
@@ -121,28 +99,28 @@ public class EventTests
         Game.Do("click " + Sure);
         Assert.True(GameMgr.getInst().gold - before >= 91666);
 
-        Game.Do(Ready(1000));
+        Game.Do(Game.Ready(1000));
         Game.Do("wait 1");
         Assert.Equal("+5", Game.Text(Ads + "/timeText"));
         Game.Do("click " + Ads);
-        Game.Do(Reward);
-        Assert.Equal(("05:00", 2, false), (Buffs()[0], Line(1).sellScale, Game.Active(Ads)));
-        Game.Do(Ready(1000));
+        Game.Do(Game.Reward);
+        Assert.Equal(("05:00", 2, false), (Game.Buffs()[0], Game.Line(1).sellScale, Game.Active(Ads)));
+        Game.Do(Game.Ready(1000));
         Game.Do("wait 12");
         Assert.Equal("+30", Game.Text(Ads + "/timeText"));
-        Assert.Equal("clicked " + Ads, Game.Do("click " + Ads));
-        Game.Do(Reward);
+        Game.Click(Ads);
+        Game.Do(Game.Reward);
         Game.Do("wait 11.1");
         Assert.Equal("+60", Game.Text(Ads + "/timeText"));
-        Game.Do(Ready(1000));
+        Game.Do(Game.Ready(1000));
         Game.Do("wait 1");
-        Assert.Equal("clicked " + Ads, Game.Do("click " + Ads));
-        Game.Do(Reward);
+        Game.Click(Ads);
+        Game.Do(Game.Reward);
         Game.Do("wait 1");
-        Assert.Equal("94:35", Buffs()[0]);
+        Assert.Equal("94:35", Game.Buffs()[0]);
         Game.Do("quit");
         Game.Launch(o);
-        Assert.Equal(("94:35", 2), (Buffs()[0], Line(2).sellScale));
+        Assert.Equal(("94:35", 2), (Game.Buffs()[0], Game.Line(2).sellScale));
         Game.NoExceptions();
     }
 
@@ -155,11 +133,11 @@ public class EventTests
             a.buffLst = new List<EventBuffInfo> { new EventBuffInfo { type = gameEventType.ads, times = 600, totalTime = 600 }, new EventBuffInfo { type = gameEventType.virusAccelerate, times = 50, totalTime = 60 } };
         };
         Launch(5, saved(10));
-        Assert.Equal(new[] { "10:00", "00:50" }, Buffs());
-        Assert.Equal((2, -5f), (Line(1).sellScale, Line(1).beltIn.velocity));
+        Assert.Equal(new[] { "10:00", "00:50" }, Game.Buffs());
+        Assert.Equal((2, -5f), (Game.Line(1).sellScale, Game.Line(1).beltIn.velocity));
         Launch(5, saved(300));
-        Assert.Equal(new[] { "05:00" }, Buffs());
-        Assert.Equal((2, Line(1).speed), (Line(1).sellScale, Line(1).beltIn.velocity));
+        Assert.Equal(new[] { "05:00" }, Game.Buffs());
+        Assert.Equal((2, Game.Line(1).speed), (Game.Line(1).sellScale, Game.Line(1).beltIn.velocity));
         Game.NoExceptions();
     }
 
@@ -170,12 +148,12 @@ public class EventTests
         Queue(gameEventType.productivityAccelerate);
         Game.Do("wait 12");
         Assert.False(Game.Active(Btn));
-        Game.Do(Ready(1000));
+        Game.Do(Game.Ready(1000));
         Game.Do("wait 1");
         Assert.True(Game.Active(Btn + "/Image"));
         Game.Do("click " + Btn);   // no video at its place: given at once
         Game.Do("click " + Sure);
-        Assert.Equal(620, Line(1).beltIn.materialMachine.createCountMinute);
+        Assert.Equal(620, Game.Line(1).beltIn.materialMachine.createCountMinute);
         Game.NoExceptions();
     }
 }

@@ -13,15 +13,11 @@ public class PurchaseTests
     /// <summary>A saved game at level 8 with lines 1 to 4, the first `unlocked` of them working.</summary>
     static Host.Options LevelEight(int unlocked, bool subscribed = false)
     {
-        Host.Options o = Game.Options();
-        Game.EditArchive(o, a =>
+        return Game.Saved(8, unlocked, a =>
         {
-            a.level = 8;
-            a.guideIndex = 10;
             a.subscriptionState = subscribed;
-            a.engineDic = Enumerable.Range(1, 4).ToDictionary(id => id, id => new EngineInfo { id = id, earnLv = 1, productivityLv = 1, beltLv = 1, state = id <= unlocked ? BeltState.unlock : BeltState.normal });
+            for (int id = unlocked + 1; id <= 4; id++) a.engineDic[id] = Game.LineInfo(id, BeltState.normal);
         });
-        return o;
     }
 
     [Fact]
@@ -56,7 +52,7 @@ public class PurchaseTests
         Game.Do("click Canvas/setPanel(Clone)/removeAdsBtn");
         Assert.Contains("IAP purchase failed: remove_ads", Player.Log);
         Assert.False(GameMgr.getInst().isRemoveAds);
-        Assert.Equal("clicked Canvas/setPanel(Clone)/removeAdsBtn", Game.Do("click Canvas/setPanel(Clone)/removeAdsBtn"));
+        Game.Click("Canvas/setPanel(Clone)/removeAdsBtn");
         Game.NoExceptions();
     }
 

@@ -9,7 +9,7 @@ public class RuntimeTests
     public void BeltEasesBackToItsOldVelocityOverOneSecond()
     {
         Game.Launch();
-        BeltEngine belt = BeltScroll.getInst().GetEngine(1).beltIn;
+        BeltEngine belt = Game.Line(1).beltIn;
         Assert.Equal(0f, belt.velocity);
         belt.accelerateSpeed(true, 2f);
         belt.accelerateSpeed(true, 3f);

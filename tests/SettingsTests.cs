@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -10,42 +8,34 @@ public class SettingsTests
     const string Ask = "Canvas/secretUI/startUI/askbg/", ReAsk = "Canvas/secretUI/startUI/reAskbg/", Data = "Canvas/secretUI/dataMgrUI/", Tip = "Canvas/commonTip/tip/";
     const string Set = "Canvas/setPanel(Clone)/", Lang = "Canvas/languagePanel(Clone)/", Rate = "Canvas/evaluatePanel(Clone)/", Unlock = "BeltScroll/line(Clone)/engineUI/canLock(Clone)/moneyBtn";
 
-    /// <summary>A returning player's save, last played now: consent given, tutorial done, lines 1..lines unlocked and the next one made but locked.</summary>
-    public static Options Saved(int level, int lines, Action<Archive> edit = null)
+    /// <summary>A returning player's save (Game.Saved) with line lines + 1 made but still locked.</summary>
+    static Options Saved(int level, int lines, Action<Archive> edit = null)
     {
-        Options o = Game.Options();
-        Directory.CreateDirectory(o.Data);
-        string today = DateTime.Now.ToString("yyyyMMdd");
-        Archive a = new Archive { level = level, needExp = "1000000", loginNum = 3, secretAgree = true, guideIndex = 10, birthDay = today, preLoginDay = today, lastOffLineTime = DateTime.Now.Ticks, buffLst = new List<EventBuffInfo>(), engineDic = new Dictionary<int, EngineInfo>() };
-        for (int id = 1; id <= lines + 1; id++) a.engineDic[id] = new EngineInfo { id = id, earnLv = 1, productivityLv = 1, beltLv = 1, state = id <= lines ? BeltState.unlock : BeltState.normal };
-        edit?.Invoke(a);
-        new BinarySaver().SerializeObject(a, Path.Combine(o.Data, "AAAA"));
-        return o;
+        return Game.Saved(level, lines, a => { a.engineDic[lines + 1] = Game.LineInfo(lines + 1, BeltState.normal); edit?.Invoke(a); });
     }
 
-    static void Click(string path) { Assert.Equal("clicked " + path, Game.Do("click " + path)); }
-    static void OpenLanguages() { Click("Canvas/topPanel/setBtn"); Click(Set + "languageBtn"); Game.Do("wait 0.1"); }
+    static void OpenLanguages() { Game.Click("Canvas/topPanel/setBtn"); Game.Click(Set + "languageBtn"); Game.Do("wait 0.1"); }
 
     [Fact]
     public void SettingsPanelOpensPrivacyLanguageStoreAndCloses()
     {
         Game.Launch();
         Game.Agree();
-        Click("Canvas/topPanel/setBtn");
-        Click(Set + "secretBtn");
+        Game.Click("Canvas/topPanel/setBtn");
+        Game.Click(Set + "secretBtn");
         Assert.True(Game.Active(Data + "btnbg/collectBtn"));
         Assert.False(Game.Active(Data + "collectMsg"));
-        Click(Data + "btnbg/closeBtn");
+        Game.Click(Data + "btnbg/closeBtn");
         Assert.False(Game.Active("Canvas/secretUI"));
-        Click(Set + "dianzhanBtn");
+        Game.Click(Set + "dianzhanBtn");
         Assert.Contains("play.google.com", Assert.Single(Player.OpenedUrls));
-        Click(Set + "languageBtn");
+        Game.Click(Set + "languageBtn");
         Assert.True(Game.Active(Lang + "Button1/gou"));
         Assert.Null(Game.Find(Set + "closeBtn"));
-        Click(Lang + "closeBtn");
+        Game.Click(Lang + "closeBtn");
         Assert.Null(Game.Find(Lang + "closeBtn"));
-        Click("Canvas/topPanel/setBtn");
-        Click(Set + "closeBtn");
+        Game.Click("Canvas/topPanel/setBtn");
+        Game.Click(Set + "closeBtn");
         Assert.Null(Game.Find(Set + "closeBtn"));
         Game.NoExceptions();
     }
@@ -54,15 +44,15 @@ public class SettingsTests
     public void ConsentShowsUntilAgreedAndIsKeptInTheSave()
     {
         Options o = Game.Launch();
-        Click(Ask + "msgBtn");
+        Game.Click(Ask + "msgBtn");
         Assert.False(Game.Active(Ask + "msg1"));
         Assert.True(Game.Active(Ask + "msg2"));
-        Click(Ask + "msgBtn");
+        Game.Click(Ask + "msgBtn");
         Assert.True(Game.Active(Ask + "msg1"));
         Assert.False(Game.Active(Ask + "msg2"));
-        Click(Ask + "disagreeBtn");
+        Game.Click(Ask + "disagreeBtn");
         Assert.False(Game.Active(Ask + "agreeBtn"));
-        Click(ReAsk + "agreeBtn");
+        Game.Click(ReAsk + "agreeBtn");
         Assert.False(Game.Active("Canvas/secretUI"));
         Game.Do("pause");
         Game.Launch(o);
@@ -75,28 +65,28 @@ public class SettingsTests
     public void ConsentAndDataPageQuitButtonsEndTheGameDeleteClearsPrefs()
     {
         Game.Launch();
-        Click(Ask + "disagreeBtn");
-        Click(ReAsk + "quitBtn");
+        Game.Click(Ask + "disagreeBtn");
+        Game.Click(ReAsk + "quitBtn");
         Assert.True(Player.QuitRequested);
 
         Options o = Saved(1, 1);
         Game.Launch(o);
         PlayerPrefs.SetInt("languageID", 3);
-        Click("Canvas/topPanel/setBtn");
-        Click(Set + "secretBtn");
-        Click(Data + "btnbg/collectBtn");
+        Game.Click("Canvas/topPanel/setBtn");
+        Game.Click(Set + "secretBtn");
+        Game.Click(Data + "btnbg/collectBtn");
         Assert.False(Game.Active(Data + "btnbg"));
-        Click(Data + "collectMsg/closeBtn");
+        Game.Click(Data + "collectMsg/closeBtn");
         Assert.False(Game.Active("Canvas/secretUI"));
-        Click(Set + "secretBtn");
-        Click(Data + "btnbg/quitBtn");
+        Game.Click(Set + "secretBtn");
+        Game.Click(Data + "btnbg/quitBtn");
         Assert.True(Player.QuitRequested);
         Assert.Equal(3, PlayerPrefs.GetInt("languageID", -1));
 
         Game.Launch(o);
-        Click("Canvas/topPanel/setBtn");
-        Click(Set + "secretBtn");
-        Click(Data + "btnbg/deleteBtn");
+        Game.Click("Canvas/topPanel/setBtn");
+        Game.Click(Set + "secretBtn");
+        Game.Click(Data + "btnbg/deleteBtn");
         Assert.True(Player.QuitRequested);
         Assert.Equal(-1, PlayerPrefs.GetInt("languageID", -1));
         Game.NoExceptions();
@@ -108,12 +98,12 @@ public class SettingsTests
         Options o = Saved(2, 1, a => a.lastOffLineTime = DateTime.Now.AddHours(-1).Ticks);
         o.Language = SystemLanguage.German;
         Game.Launch(o);
-        Click(Tip + "sureButton");
+        Game.Click(Tip + "sureButton");
         Assert.Equal("Unlock LV 2", Game.Text(Unlock + "/Text"));
         OpenLanguages();
         Assert.True(Game.Active(Lang + "Button4/gou"));
         Assert.Equal("Unlock LV (de) 2", Game.Text(Unlock + "/Text"));
-        Click(Lang + "Button2");
+        Game.Click(Lang + "Button2");
         Assert.False(Game.Active(Lang + "Button4/gou"));
         Assert.True(Game.Active(Lang + "Button2/gou"));
         Assert.Equal("Close (ja)", Game.Text(Lang + "closeBtn/Text"));
@@ -142,9 +132,9 @@ public class SettingsTests
         Game.Launch(o);
         Game.Do("wait 125");
         Assert.Null(Game.Find(Rate));
-        Click(Tip + "sureButton");
+        Game.Click(Tip + "sureButton");
         Game.Do("wait 0.2");
-        Click(Rate + "scorePanel/closeBtn");
+        Game.Click(Rate + "scorePanel/closeBtn");
         Game.Do("wait 480");
         Assert.Null(Game.Find(Rate));
 
@@ -164,12 +154,12 @@ public class SettingsTests
         foreach (string[] way in ways)
         {
             Game.Launch(Saved(12, 4));
-            Click(Unlock);
+            Game.Click(Unlock);
             Game.Do("wait 0.1");
             Assert.False(Game.Active(go));
             foreach (string step in way)
             {
-                Click(step.Length == 1 ? star + step : step);
+                Game.Click(step.Length == 1 ? star + step : step);
                 Game.Do("wait 0.1");
                 if (step == "2")
                 {
@@ -188,7 +178,7 @@ public class SettingsTests
         }
 
         Game.Launch(Saved(12, 4, a => a.isEvaluate = true));
-        Click(Unlock);
+        Game.Click(Unlock);
         Game.Do("wait 0.1");
         Assert.Equal(BeltState.unlock, GameMgr.getInst().getEngineInfo(5).state);
         Assert.Null(Game.Find(Rate));
@@ -198,9 +188,9 @@ public class SettingsTests
     public void RatingOpensAfterEveryThirdSuperAcceleration()
     {
         Game.Launch(Saved(2, 2, a => { a.guideIndex = 4; a.superAccelerateNum = 2; }));
-        for (int i = 0; i < 60 && !Game.Active("Canvas/eventUI/eventBtn"); i++) Game.Do("wait 1");
-        Click("Canvas/eventUI/eventBtn");
-        Click(Tip + "sureButton");
+        Game.WaitFor("Canvas/eventUI/eventBtn", 60);
+        Game.Click("Canvas/eventUI/eventBtn");
+        Game.Click(Tip + "sureButton");
         Game.Do("wait 19");
         Assert.Null(Game.Find(Rate));
         Game.Do("wait 2");

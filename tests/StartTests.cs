@@ -24,7 +24,7 @@ public class StartTests
         Assert.Equal(200, GameDataMgr.getInst().levelData.allData.Count);
         Assert.Equal("1", Game.Text("Canvas/topPanel/lvTxt"));
         Assert.Equal("$0", Game.Text("Canvas/topPanel/goldTxt"));
-        Assert.True(BeltScroll.getInst().GetEngine(1).isUnlock());
+        Assert.True(Game.Line(1).isUnlock());
         Assert.Equal("20/Min", Game.Text("BeltScroll/line(Clone)/engineUI/upBtns/productivityUI/outTxt"));
         Game.NoExceptions();
     }
@@ -49,19 +49,19 @@ public class StartTests
     [Fact]
     public void LinesProduceAtTheirProductivityAndHiddenLinesKeepEarning()
     {
-        Game.Launch(new Options { Data = Game.Options().Data, TestArchive = true });
-        Engine top = BeltScroll.getInst().GetEngine(40);
-        Engine hidden = BeltScroll.getInst().GetEngine(20);
+        Game.LaunchTestArchive();
+        Engine top = Game.Line(40);
+        Engine hidden = Game.Line(20);
         Assert.Equal(44, top.productivity);
         Assert.False(hidden.gameObject.activeSelf);
-        int[] sold = Enumerable.Range(1, 40).Select(id => BeltScroll.getInst().GetEngine(id).sellCount).ToArray();
+        int[] sold = Enumerable.Range(1, 40).Select(id => Game.Line(id).sellCount).ToArray();
         BigInteger before = GameMgr.getInst().gold;
         Game.Do("wait 60");
         Assert.InRange(top.sellCount - sold[39], 30, 44);
         BigInteger shownSales = 0;
         for (int id = 1; id <= 40; id++)
         {
-            Engine e = BeltScroll.getInst().GetEngine(id);
+            Engine e = Game.Line(id);
             shownSales += e.sellPrice * (e.sellCount - sold[id - 1]);
         }
         Assert.False(hidden.gameObject.activeSelf);
