@@ -40,11 +40,11 @@ namespace Host
             return b;
         }
 
-        /// <summary>"Text…" children get a Text, "Image…", "icon…" and "…Icon" an Image, the rest nothing.</summary>
+        /// <summary>"…Text…" and "…Txt" children get a Text, "Image…", "icon…" and "…Icon" an Image, the rest nothing.</summary>
         public static Transform Child(Transform parent, string name)
         {
             GameObject go = Go(name, parent, true);
-            if (name.StartsWith("Text") || name.EndsWith("Txt") || name.EndsWith("Text")) go.Add<Text>();
+            if (name.Contains("Text") || name.EndsWith("Txt")) go.Add<Text>();
             else if (name.StartsWith("Image") || name.StartsWith("icon") || name.EndsWith("Icon") || name == "bar") go.Add<Image>();
             return go.transform;
         }

@@ -14,8 +14,8 @@ namespace Host
             SubscriptionPanel panel = go.Add<SubscriptionPanel>();
             panel.closeBtn = Btn(go.transform, "closeBtn");
             panel.buyBtn = Btn(go.transform, "buyBtn", "buyText1", "buyText2");
-            panel.buyBtn.transform.Find("buyText1").gameObject.Add<Text>().text = "Subscribe";
-            panel.buyBtn.transform.Find("buyText2").gameObject.Add<Text>().text = "$7.99 per month";
+            panel.buyBtn.transform.Find("buyText1").GetComponent<Text>().text = "Subscribe";
+            panel.buyBtn.transform.Find("buyText2").GetComponent<Text>().text = "$7.99 per month";
             panel.privacyPolicyBtn = Btn(go.transform, "privacyPolicyBtn");
             panel.termsofuseBtn = Btn(go.transform, "termsofuseBtn");
             return go;

@@ -130,9 +130,7 @@ namespace Host
             go.Add<UguiAdp>();
             Button eventBtn = Btn(go.transform, "eventBtn", "eventBar", "Image", "buffIcon");
             eventBtn.transform.Find("eventBar").gameObject.Add<Image>();
-            eventBtn.transform.Find("buffIcon").gameObject.Add<Image>();
             Button adsBtn = Btn(go.transform, "eventBtnAds", "Text", "timeText", "Text (1)", "timeText (1)", "Image", "Image (1)");
-            adsBtn.transform.Find("timeText (1)").gameObject.Add<Text>();
             adsBtn.gameObject.SetActive(false);
             EventBtnAds eventBtnAds = adsBtn.gameObject.Add<EventBtnAds>();
             eventBtnAds.timeText = adsBtn.transform.Find("timeText").GetComponent<Text>();
