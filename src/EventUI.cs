@@ -312,10 +312,10 @@ public class EventUI : MonoBehaviour
                 if (isStart)
                 {
                     createBuffItem(info);
-                    // Restoring sets only productivity, while a new grant also triples the sell
-                    // price; removeBuffItem undoes the price with 0.333, so the two paths must
-                    // stay in step.
+                    // Restoring sets the same productivity and x3 sell price as a new grant;
+                    // removeBuffItem undoes the price with 1/3, so the two paths must stay in step.
                     BeltScroll.getInst().setProductivityScale(620f, 0);
+                    BeltScroll.getInst().setSellPriceScale(3f, 0,false);
                 }
                 else
                 {
@@ -424,7 +424,7 @@ public class EventUI : MonoBehaviour
                 break;
             case gameEventType.productivityAccelerate:
                 BeltScroll.getInst().setProductivityScale(0, 0);
-                BeltScroll.getInst().setSellPriceScale(0.333f, 0, false);
+                BeltScroll.getInst().setSellPriceScale(1f / 3, 0, false);
                 break;
             case gameEventType.virusAccelerate:
                 BeltScroll.getInst().setSpeedScale(0, 0);

@@ -503,14 +503,14 @@ public class GameMgr : MonoBehaviour
 
     /// <summary>
     /// Unlocks only the first table entry, in table order, whose belt id is above curbeltID and
-    /// whose level has been reached.
+    /// whose level has been reached or whose info upGradeLevel's look-ahead has already made.
     /// </summary>
     public void checkNextEngineCanUnlock(int curbeltID)
     {
         List<LevelInfo> lvLst = GameDataMgr.getInst().levelData.allData;
         foreach (LevelInfo tmpInfo in lvLst)
         {
-            if (tmpInfo.unlockBeltID > curbeltID && tmpInfo.level <= level)
+            if (tmpInfo.unlockBeltID > curbeltID && (tmpInfo.level <= level || getEngineInfo(tmpInfo.unlockBeltID) != null))
             {
                 BeltScroll.getInst().unlockEngine(tmpInfo.unlockBeltID, tmpInfo.level);
                 break;

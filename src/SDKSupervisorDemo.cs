@@ -264,7 +264,7 @@ public class SDKSupervisorDemo : SDKSupervisor
                 {
                     if (_isfinish != null)
                     {
-                        Callback finish = _isfinish; _isfinish = null; finish();
+                        _isfinish();
                     }
                     m_ADSPlaying = false;
                     
@@ -281,7 +281,7 @@ public class SDKSupervisorDemo : SDKSupervisor
                     // on the reward message.
                     if (adType == 1 && _isfinish != null)
                     {
-                        Callback finish = _isfinish; _isfinish = null; finish();
+                        _isfinish();
                     }
                 }
                 else

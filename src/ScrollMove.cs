@@ -171,6 +171,7 @@ public class ScrollMove : MonoBehaviour {
           .SetEase (Ease.OutSine)
           .AppendCallback (delegate {
             mainCameraTr.position = new Vector2 (mainCameraTr.position.x, dragMinY);
+            BeltScroll.getInst ().checkInCameraView (mainCameraTr.position.y);
           });
 
         seqTween.SetId(998);
@@ -184,6 +185,7 @@ public class ScrollMove : MonoBehaviour {
           .SetEase(Ease.OutSine)
           .AppendCallback (delegate {
             mainCameraTr.position = new Vector2 (mainCameraTr.position.x, dragMaxY);
+            BeltScroll.getInst ().checkInCameraView (mainCameraTr.position.y);
           });
 
         seqTween.SetId(998);

@@ -67,11 +67,12 @@ public static class BeltState
 }
 
 /// <summary>
-/// Ad places. 1000 is the common video place; any other place uses the SDK's second video flag.
+/// Ad places. ADS_Addition_Exp is the free-exp video's place, 1000, the place whose video
+/// GameMgr.canAdsUpLevel offers the button for.
 /// </summary>
 public static class SetType
 {
-	public const int ADS_Addition_Exp = 2000;
+	public const int ADS_Addition_Exp = 1000;
 }
 
 #endregion

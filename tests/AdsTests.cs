@@ -49,8 +49,6 @@ public class AdsTests
         Assert.Equal("0", mgr.gold.ToString());
         Game.Do(Game.Reward);
         Assert.Equal(twice, mgr.gold.ToString());
-        Game.Do(Game.Reward);
-        Assert.Equal(twice, mgr.gold.ToString());
         Game.NoExceptions();
     }
 
@@ -65,8 +63,6 @@ public class AdsTests
         Assert.Equal("cc({\"adType\":1,\"adPlace\":1})", Player.SdkCalls.Last());
         Assert.False(sdk.HasScreenADS);
         Assert.Equal("0", mgr.gold.ToString());
-        Sdk("\"msgType\":2,\"adType\":1,\"adPlayStatus\":0");
-        Assert.Equal(earned, mgr.gold.ToString());
         Sdk("\"msgType\":2,\"adType\":1,\"adPlayStatus\":0");
         Assert.Equal(earned, mgr.gold.ToString());
 

@@ -138,6 +138,10 @@ public class EventTests
         Launch(5, saved(300));
         Assert.Equal(new[] { "05:00" }, Game.Buffs());
         Assert.Equal((2, Game.Line(1).speed), (Game.Line(1).sellScale, Game.Line(1).beltIn.velocity));
+        Launch(5, a => a.buffLst = new List<EventBuffInfo> { new EventBuffInfo { type = gameEventType.ads, times = 600, totalTime = 600 }, new EventBuffInfo { type = gameEventType.productivityAccelerate, times = 3, totalTime = 60 } });
+        Assert.Equal(6, Game.Line(1).sellScale);   // a restored productivity boost sells at x3 too
+        Game.Do("wait 4");
+        Assert.Equal(2, Game.Line(1).sellScale);   // the ads x2 holds after productivity ends
         Game.NoExceptions();
     }
 

@@ -180,8 +180,7 @@ public class ProgressTests
         Game.Click(Top + "adsUpBtn");
         Game.Do("wait 1");
         Assert.Equal("40000", GameMgr.getInst().needExp.ToString());
-        Game.Do(Game.Ready(2000));
-        Game.Click(Top + "adsUpBtn");
+        Assert.Equal("cc({\"adType\":2,\"adPlace\":1000})", UnityEngine.Player.SdkCalls.Last());
         Game.Do(Game.Reward);
         Game.WaitFor(() => On(Top + "upBtn"), 3);
         Assert.True(GameMgr.getInst().needExp <= 0);
@@ -231,6 +230,16 @@ public class ProgressTests
         Assert.True(Game.Line(41).isUnlock());
         Assert.True(Game.Active(Up(41, "earnUI") + "upBtn"));
         Assert.True(Game.Active("Canvas/openNewBeltEffect(Clone)"));
+        Game.NoExceptions();
+
+        // Level 3 reached with line 2 still locked: unlocking line 2 then offers line 3.
+        Saved(2, "0", "0", 1, a => a.engineDic[2] = Game.LineInfo(2, BeltState.normal));
+        Game.WaitFor(() => On(Top + "upBtn"), 2);
+        Game.Click(Top + "upBtn");
+        Game.Click(Tip + "sureButton");
+        Game.Do("wait 0.6");
+        Game.Click(Unlock(2) + "moneyBtn");
+        Assert.Equal("0/1", Game.Text(Unlock(3) + "adsBtn/Text"));
         Game.NoExceptions();
     }
 

@@ -58,6 +58,7 @@ public class ScrollTests
         Assert.True(CameraY > 129);
         Game.Do("wait 1");
         Assert.Equal(129f, CameraY);   // springs back to the top line's end
+        Assert.True(Game.Line(43).gameObject.activeSelf && Game.Line(44).gameObject.activeSelf);
         Game.NoExceptions();
     }
 
