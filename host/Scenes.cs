@@ -12,7 +12,6 @@ namespace Host
     public class Options
     {
         public string Data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "idlefactory");
-        public string StreamingAssets;
         public int Width = 1080, Height = 1920, Seed;
         public bool TestArchive, ClearSave;
         public SystemLanguage Language = SystemLanguage.English;
@@ -26,7 +25,7 @@ namespace Host
         public static void Start(Options o)
         {
             Player.Reset();
-            Player.SetPaths(o.Data, o.StreamingAssets ?? FindStreamingAssets());
+            Player.SetPaths(o.Data, FindStreamingAssets());
             Player.SetScreen(o.Width, o.Height);
             Player.SetSystemLanguage(o.Language);
             Random.InitState(o.Seed);

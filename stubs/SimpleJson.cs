@@ -52,7 +52,6 @@ namespace SimpleJson
     public static class SimpleJson
     {
         private static readonly JsonWriterOptions writerOptions = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-        private static readonly JsonSerializerOptions serializerOptions = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         public static string SerializeObject(object json)
         {
@@ -66,9 +65,7 @@ namespace SimpleJson
             }
         }
 
-        /// <summary>
-        /// Objects become JsonObject and arrays JsonArray; any other T is handed to System.Text.Json.
-        /// </summary>
+        /// <summary>Objects become JsonObject and arrays JsonArray.</summary>
         public static T DeserializeObject<T>(string json)
         {
             object result;
@@ -83,9 +80,7 @@ namespace SimpleJson
             {
                 throw new SerializationException("Invalid JSON string", e);
             }
-            if (result is T) return (T)result;
-            if (result == null) return default(T);
-            return JsonSerializer.Deserialize<T>(json, serializerOptions);
+            return (T)result;
         }
 
         private static Type jsonArrayType;
@@ -161,10 +156,7 @@ namespace SimpleJson
                 w.WriteStartArray();
                 foreach (object item in list) Write(w, item);
                 w.WriteEndArray();
-                return;
             }
-            // Any other object: its public fields and properties, by System.Text.Json.
-            JsonSerializer.Serialize(w, value, value.GetType(), serializerOptions);
         }
     }
 }

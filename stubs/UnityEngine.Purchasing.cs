@@ -69,10 +69,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public bool availableToPurchase { get { return true; } }
         public bool hasReceipt { get { return FakeStore.IsPaid(definition.id); } }
-        public string receipt
-        {
-            get { return hasReceipt ? "{\"Store\":\"FakeStore\",\"TransactionID\":\"fake-" + definition.id + "\",\"Payload\":\"\"}" : null; }
-        }
         internal Product(ProductDefinition definition) { this.definition = definition; }
     }
 

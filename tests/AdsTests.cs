@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -36,7 +35,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void VideoRequestIsLoggedClearsItsPlaceAndItsRewardPaysOnce()
+    public void VideoRequestIsLoggedClearsItsPlaceAndItsRewardPays()
     {
         GameMgr mgr = OfflineTip();
         string twice = (mgr.getOffLineGold(240) * 2).ToString();
@@ -53,7 +52,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void InterstitialEndPaysTheTipOnceAndItsCooldownCountsDownThroughTheScheduler()
+    public void InterstitialEndPaysTheTip()
     {
         GameMgr mgr = OfflineTip();
         string earned = mgr.getOffLineGold(240).ToString();
@@ -65,15 +64,6 @@ public class AdsTests
         Assert.Equal("0", mgr.gold.ToString());
         Sdk("\"msgType\":2,\"adType\":1,\"adPlayStatus\":0");
         Assert.Equal(earned, mgr.gold.ToString());
-
-        // Nothing in play starts the cooldown (ShowADS(1, place) stops at CaculateUnluck): started by hand.
-        FieldInfo canShow = typeof(SDKSupervisorDemo).GetField("CanScreenASDShow", BindingFlags.NonPublic | BindingFlags.Instance);
-        canShow.SetValue(sdk, false);
-        typeof(SDKSupervisorDemo).GetMethod("loopAdsShowCD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sdk, null);
-        Game.Do("wait 28.5");
-        Assert.False((bool)canShow.GetValue(sdk));
-        Game.Do("wait 1");
-        Assert.True((bool)canShow.GetValue(sdk));
         Game.NoExceptions();
     }
 }

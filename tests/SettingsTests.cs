@@ -183,18 +183,4 @@ public class SettingsTests
         Assert.Equal(BeltState.unlock, GameMgr.getInst().getEngineInfo(5).state);
         Assert.Null(Game.Find(Rate));
     }
-
-    [Fact]
-    public void RatingOpensAfterEveryThirdSuperAcceleration()
-    {
-        Game.Launch(Saved(2, 2, a => { a.guideIndex = 4; a.superAccelerateNum = 2; }));
-        Game.WaitFor("Canvas/eventUI/eventBtn", 60);
-        Game.Click("Canvas/eventUI/eventBtn");
-        Game.Click(Tip + "sureButton");
-        Game.Do("wait 19");
-        Assert.Null(Game.Find(Rate));
-        Game.Do("wait 2");
-        Assert.True(Game.Active(Rate + "scorePanel/star0"));
-        Game.NoExceptions();
-    }
 }

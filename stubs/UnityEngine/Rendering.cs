@@ -97,7 +97,6 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        public float length = 1f;
         public readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public void AddEvent(AnimationEvent evt) { events.Add(evt); }
     }
@@ -165,7 +164,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float pitch = 1f;
         public bool playOnAwake;
         public bool isPlaying { get; private set; }

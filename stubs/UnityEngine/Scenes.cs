@@ -1,16 +1,11 @@
 // Stand-in for UnityEngine.SceneManagement: a scene is a builder the host registers with Player;
 // loading destroys what is not kept and builds the next scene at the end of the frame.
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
         public string name { get; internal set; }
-        public GameObject[] GetRootGameObjects()
-        {
-            return Player.Roots().Where(g => !g.dontDestroy).ToArray();
-        }
     }
 
     public static class SceneManager

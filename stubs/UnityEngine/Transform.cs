@@ -80,7 +80,6 @@ namespace UnityEngine
                 m_localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
             }
         }
-        public Vector3 localEulerAngles { get { return m_localEuler; } set { m_localEuler = value; } }
         public Vector3 eulerAngles
         {
             get { return m_parent == null ? m_localEuler : m_parent.eulerAngles + m_localEuler; }
