@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The stand-in's run time as the game's own components rest on it: tweens, coroutines, time.</summary>
+/// <summary>The stand-in's run time as the game's own components rest on it: tweens and time.</summary>
 public class RuntimeTests
 {
     [Fact]
