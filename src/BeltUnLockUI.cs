@@ -68,8 +68,8 @@ public class BeltUnLockUI : MonoBehaviour {
                 SDKSupervisorDemo._ins.ShowADS(2, 1000, delegate () {
                     info.unlockAdsNum++;
                     // Each watched ad counts once; the line unlocks when the count reaches the
-                    // levels still missing before openLv.
-                    if (info.unlockAdsNum >= openLv - GameMgr.getInst().level) {
+                    // number the label shows, needAdsNum.
+                    if (info.unlockAdsNum >= needAdsNum) {
                         info.state = 2;
                         PlatformHelper.getInst().umengLevel(1, info.id - 1);
                         PlatformHelper.getInst().umengLevel(2, info.id);

@@ -20,13 +20,15 @@ public class BinarySaver
         // Open throws when the file is missing. ReadArchive checks hasFile first.
         FileStream fs = new FileStream(archiveFile, FileMode.Open);
         BinaryFormatter formatter = new BinaryFormatter();
-        // The binder decides which types the stream may create. A type it refuses makes
-        // Deserialize throw SerializationException.
+        // The binder decides which types the stream may create. A type it refuses, or a corrupted
+        // or truncated file, makes Deserialize throw SerializationException: the file is then
+        // closed and refused with null, as one of another type.
         formatter.Binder = new ArchiveBinder();
          Archive classA = null;
-        object classB = formatter.Deserialize(fs);
+        object classB = null;
+        try { classB = formatter.Deserialize(fs); } catch (SerializationException) { }
         // Exact type match, so a subclass of Archive is also refused.
-        if (classB.GetType() == typeof(Archive))
+        if (classB != null && classB.GetType() == typeof(Archive))
         {
             classA = classB as Archive;
         }

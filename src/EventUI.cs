@@ -225,9 +225,9 @@ public class EventUI : MonoBehaviour
             return;
         }
 
-        // No video ready for a non-subscriber who must watch one: the offer is held, and
+        // No video ready for a player who must watch one (ads not removed): the offer is held, and
         // checkUpdate retries it every second through barAdsWait.
-        if (!SDKSupervisorDemo._ins.HasVideoADS(1000) && !GameMgr.getInst().subscriptionState
+        if (!SDKSupervisorDemo._ins.HasVideoADS(1000) && !GameMgr.getInst().hasRemoveAds()
              &&GameMgr.getInst().useBuffNum > 2 && GameMgr.getInst().getBuffNum(curEventType) >= 1)
         {
             barAdsWait = true;
@@ -375,8 +375,9 @@ public class EventUI : MonoBehaviour
             cameraDrrect.enabled = false;
             radialBlurEffect.enabled = false;
             isSupperAccelerate = false;
-            BeltScroll.getInst().setProductivityScale(0, 0);
-            BeltScroll.getInst().setSpeedScale(0, 0);
+            // A productivity or virus boost still listed keeps its own scale.
+            BeltScroll.getInst().setProductivityScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.productivityAccelerate) ? 620f : 0, 0);
+            BeltScroll.getInst().setSpeedScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.virusAccelerate) ? 5 : 0, 0);
             BeltScroll.getInst().setSellPriceScale(0.25f, 0,false);
             int logNum = GameMgr.getInst().superAccelerateNum;
             // The rating prompt opens on every third super acceleration, counted by
@@ -423,11 +424,12 @@ public class EventUI : MonoBehaviour
                 BeltScroll.getInst().havaGiffBuff = false;
                 break;
             case gameEventType.productivityAccelerate:
-                BeltScroll.getInst().setProductivityScale(0, 0);
+                // A running super acceleration keeps its own scale.
+                BeltScroll.getInst().setProductivityScale(isSupperAccelerate ? 800f : 0, 0);
                 BeltScroll.getInst().setSellPriceScale(1f / 3, 0, false);
                 break;
             case gameEventType.virusAccelerate:
-                BeltScroll.getInst().setSpeedScale(0, 0);
+                BeltScroll.getInst().setSpeedScale(isSupperAccelerate ? 7 : 0, 0);
                 break;
             case gameEventType.ads:
                 BeltScroll.getInst().setSellPriceScale(0.5f, 0,false);

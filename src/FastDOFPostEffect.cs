@@ -81,10 +81,18 @@ public class FastDOFPostEffect : MonoBehaviour {
     {
         if (buffer != null)
         {
+            // Only this effect's buffer leaves the camera; other effects keep theirs.
+            GetComponent<Camera>().RemoveCommandBuffer(CameraEvent.AfterForwardAlpha, buffer);
             buffer.Clear();
             buffer = null;
         }
-        // This removes every command buffer on this camera, not only this effect's buffer.
-        GetComponent<Camera>().RemoveAllCommandBuffers();
+        if (target != null)
+        {
+            // The target's renderers draw themselves again once the redraw stops.
+            foreach (var render in target.GetComponentsInChildren<SkinnedMeshRenderer>())
+            {
+                render.enabled = true;
+            }
+        }
     }
 }

@@ -482,14 +482,13 @@ public class GameMgr : MonoBehaviour
             {
                 for (int i = 1; i < 3; i++)
                 {
-                    // This overwrites curLevelInfo with a future level's row, and that row stays
-                    // after the loop. Near maxLevel, level + i may have no row: it is skipped and
-                    // curLevelInfo is left null.
-                    curLevelInfo = GameDataMgr.getInst().levelData.getConfigByLv(level + i);
-                    if (curLevelInfo != null && curLevelInfo.unlockBeltID > 0 && getEngineInfo(curLevelInfo.unlockBeltID) == null)
+                    // A future level's row, read apart from curLevelInfo. Near maxLevel, level + i
+                    // may have no row: it is skipped.
+                    LevelInfo nextInfo = GameDataMgr.getInst().levelData.getConfigByLv(level + i);
+                    if (nextInfo != null && nextInfo.unlockBeltID > 0 && getEngineInfo(nextInfo.unlockBeltID) == null)
                     {
-                        createEngineInfo(curLevelInfo.unlockBeltID);
-                        BeltScroll.getInst().unlockEngine(curLevelInfo.unlockBeltID, level + i);
+                        createEngineInfo(nextInfo.unlockBeltID);
+                        BeltScroll.getInst().unlockEngine(nextInfo.unlockBeltID, level + i);
                         break;
                     }
                 }
@@ -563,7 +562,8 @@ public class GameMgr : MonoBehaviour
     {
         // Throws KeyNotFoundException for an id that has no machine.
         EngineInfo info = engineDic[id];
-        if (buy(gold))
+        bool bought = buy(gold);
+        if (bought)
         {
             switch (type)
             {
@@ -580,8 +580,9 @@ public class GameMgr : MonoBehaviour
                     break;
             }
         }
-        // upEngineNum and the UI refresh happen even when the purchase failed.
-        if (upLvNum == 1)
+        // upEngineNum counts bought one-level upgrades; the UI refresh happens even when the
+        // purchase failed.
+        if (upLvNum == 1 && bought)
         {
             upEngineNum++;
         }
@@ -1004,6 +1005,7 @@ public class GameMgr : MonoBehaviour
         archive.rejectEvaluateNum = rejectEvaluateNum;
         archive.isRemoveAds = isRemoveAds;
         archive.preAutoOpenEvaluateTime = preAutoOpenEvaluateTime;
+        archive.lvOnlineTime = lvOnlineTime;
         Debug.Log(">>>>>>>>>>>>>save finish");
     }
 

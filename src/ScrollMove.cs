@@ -80,9 +80,9 @@ public class ScrollMove : MonoBehaviour {
       
 
       deltaX = (touchWorldPos.x - preTouchWorldPos.x) * dragXscale;
-      // Caps the swipe speed. For example, 1.2 units right × 5 gives 6, which is capped to
-      // maxAccelerateX 5.
-      deltaX = Mathf.Abs(deltaX) > maxAccelerateX ? maxAccelerateX : deltaX;
+      // Caps the swipe speed, keeping its direction. For example, 1.2 units right × 5 gives 6,
+      // which is capped to maxAccelerateX 5.
+      deltaX = Mathf.Abs(deltaX) > maxAccelerateX ? Mathf.Sign(deltaX) * maxAccelerateX : deltaX;
 
       curDragOffsetY += deltaY;
       // Scrolling starts only after the summed vertical movement of this touch passes dragOffsetY.
@@ -116,6 +116,7 @@ public class ScrollMove : MonoBehaviour {
       if (accelerateX) {
         BeltScroll.getInst().touchAccelerate(-1, touchWorldPos);
         GameMgr.getInst().dragNum++;
+        accelerateX = false;
       }
 
       if (isDrag) {
@@ -160,6 +161,8 @@ public class ScrollMove : MonoBehaviour {
   void checkOutline (bool ation = false) {
 
     if (ation) {
+      // Only the latest spring-back runs: one started on an earlier frame of the drag stops here.
+      DOTween.Kill(998);
       if (mainCameraTr.position.y < dragMinY) {
         autoMove = false;
         seqTween = DOTween.Sequence()

@@ -143,6 +143,20 @@ public class EventTests
         Game.Do("wait 4");
         Assert.Equal(2, Game.Line(1).sellScale);   // the ads x2 holds after productivity ends
         Game.NoExceptions();
+
+        // Super acceleration over restored boosts: a boost that ends during it leaves its scale,
+        // and the one still listed at its end keeps its own.
+        Launch(5, a => a.buffLst = new List<EventBuffInfo> { new EventBuffInfo { type = gameEventType.productivityAccelerate, times = 600, totalTime = 600 }, new EventBuffInfo { type = gameEventType.virusAccelerate, times = 600, totalTime = 600 } });
+        Queue(gameEventType.superAccelerate);
+        Game.WaitFor(Btn, 150);
+        Game.Do("click " + Btn);
+        Game.Do("click " + Sure);
+        GameMgr.getInst().buffLst.Find(b => b.type == gameEventType.virusAccelerate).times = 1;
+        Game.Do("wait 2");
+        Assert.Equal(-7f, Game.Line(1).beltIn.velocity);
+        Game.Do("wait 19");
+        Assert.Equal((Game.Line(1).speed, 620), (Game.Line(1).beltIn.velocity, Game.Line(1).beltIn.materialMachine.createCountMinute));
+        Game.NoExceptions();
     }
 
     [Fact]
@@ -158,6 +172,11 @@ public class EventTests
         Game.Do("click " + Btn);   // no video at its place: given at once
         Game.Do("click " + Sure);
         Assert.Equal(620, Game.Line(1).beltIn.materialMachine.createCountMinute);
+        Game.NoExceptions();
+
+        Launch(5, a => { a.useBuffNum = 3; a.productivityAccelerateNum = 1; a.isRemoveAds = true; });
+        Queue(gameEventType.productivityAccelerate);
+        Game.WaitFor(Btn, 150);   // no video is needed once ads are removed
         Game.NoExceptions();
     }
 }

@@ -201,6 +201,7 @@ public class ProgressTests
 
         Game.WaitFor(() => On(Top + "upBtn"), 2);
         Game.Click(Top + "upBtn");
+        Assert.Equal(6, GameMgr.getInst().curLevelInfo.level);   // the row of the level reached, not the line's
         Game.Click(Tip + "sureButton");
         Game.Do("wait 0.6");
         Assert.Equal("0/2", Game.Text(Unlock(4) + "adsBtn/Text"));
@@ -221,6 +222,19 @@ public class ProgressTests
         Assert.True(Game.Active("Canvas/subscriptionUI/openBtn"));
         Game.Do("wait 2.4");
         Assert.Null(Game.Find("Canvas/openNewBeltEffect(Clone)"));
+        Game.NoExceptions();
+
+        // Three levels short, the two videos the label asks for unlock the line.
+        Saved(5, "0", "1000", 3, a => a.engineDic[4] = Game.LineInfo(4, BeltState.normal));
+        for (int i = 0; i < 2; i++)
+        {
+            Game.Do(Game.Ready(1000));
+            Game.Do("wait 0.6");
+            Assert.Equal(i + "/2", Game.Text(Unlock(4) + "adsBtn/Text"));
+            Game.Click(Unlock(4) + "adsBtn");
+            Game.Do(Game.Reward);
+        }
+        Assert.True(Game.Line(4).isUnlock());
         Game.NoExceptions();
 
         Saved(182, "0", "0", 40, a => a.engineDic[41] = Game.LineInfo(41, BeltState.normal));

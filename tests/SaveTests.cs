@@ -115,7 +115,12 @@ public class SaveTests
         Assert.Equal("$0", Game.Text("Canvas/topPanel/goldTxt"));
         Assert.True(Game.Active("Canvas/secretUI/startUI"));
 
+        File.WriteAllBytes(Path.Combine(o.Data, "AAAA"), new byte[] { 0, 1, 0, 0, 0, 255 });   // a truncated file
         o.ClearSave = false;
+        Game.Launch(o);
+        Assert.Equal("1", Game.Text("Canvas/topPanel/lvTxt"));
+        Game.NoExceptions();
+
         o.TestArchive = true;
         Game.Launch(o);
         Assert.Equal("180", Game.Text("Canvas/topPanel/lvTxt"));

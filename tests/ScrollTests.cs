@@ -15,6 +15,7 @@ public class ScrollTests
         Game.Agree();
         Assert.True(Game.Active("BeltScroll/line(Clone)/guidePointer(Clone)"));
         Transform item = Game.Line(1).beltIn.itemMachines[0].transform;
+        Game.Do("drag 800 580 300 580 2");   // a fast leftward swipe over line 1 speeds nothing
         Game.Do("drag 300 1156 800 1156 10");   // over line 2, still locked
         Assert.Equal((0f, -2.6f, 0), (Game.Line(1).beltIn.velocity, item.position.x, GameMgr.getInst().guideIndex));
         Game.Do("drag 300 580 800 580 10");
@@ -25,6 +26,8 @@ public class ScrollTests
         Assert.Equal(0f, Game.Line(1).beltIn.velocity);
         Assert.Equal(1, GameMgr.getInst().guideIndex);
         Assert.False(Game.Active("BeltScroll/line(Clone)/guidePointer(Clone)"));
+        Game.Do("drag 540 1500 540 1500 2");   // a tap after the swipes counts none
+        Assert.Equal(2, GameMgr.getInst().dragNum);
         Game.NoExceptions();
     }
 
@@ -59,6 +62,10 @@ public class ScrollTests
         Game.Do("wait 1");
         Assert.Equal(129f, CameraY);   // springs back to the top line's end
         Assert.True(Game.Line(43).gameObject.activeSelf && Game.Line(44).gameObject.activeSelf);
+        Game.Do("drag 540 1800 540 600 30");
+        Assert.True(CameraY > 129.5f);   // a slow drag past the edge moves the camera, one spring-back at a time
+        Game.Do("wait 1");
+        Assert.Equal(129f, CameraY);
         Game.NoExceptions();
     }
 

@@ -156,6 +156,7 @@ public class SurfaceTests
         Assert.Equal(new[] { "DrawRenderer body", "DrawRenderer head" }, buffer.commands.Skip(buffer.commands.Count - 2));
         Assert.All(dof.target.GetComponentsInChildren<SkinnedMeshRenderer>(), r => Assert.False(r.enabled));
         dof.enabled = false;
+        Assert.All(dof.target.GetComponentsInChildren<SkinnedMeshRenderer>(), r => Assert.True(r.enabled));
         Assert.Empty(buffer.commands);
         Assert.Empty(cam.GetCommandBuffers(CameraEvent.AfterForwardAlpha));
         dof.enabled = true;

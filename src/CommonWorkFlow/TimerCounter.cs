@@ -32,6 +32,8 @@ namespace CommonWorkFlow
             DateTime date = TimeHelper.GetCurrentTime();
             TimeSpan timeSpan = date - this.orginTime;
             var ms = timeSpan.TotalMilliseconds;
+            // Timings under the threshold are not logged.
+            if (ms < threshold) { return; }
             Debug.LogWarningFormat("Invoke:{0} 耗时:{1}毫秒", logTag, ms);
         }
     }

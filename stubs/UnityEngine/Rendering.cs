@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         public void AddCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { buffers.Add(buffer); }
-        public void RemoveAllCommandBuffers() { buffers.Clear(); }
+        public void RemoveCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { buffers.Remove(buffer); }
         public Rendering.CommandBuffer[] GetCommandBuffers(Rendering.CameraEvent evt) { return buffers.ToArray(); }
     }
 
