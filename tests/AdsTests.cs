@@ -57,6 +57,8 @@ public class AdsTests
         GameMgr mgr = OfflineTip();
         string earned = mgr.getOffLineGold(240).ToString();
         SDKSupervisorDemo sdk = SDKSupervisorDemo._ins;
+        // The last interstitial lies 180 s back, whatever the time of day.
+        mgr.preInterstitialAdsTimes = GameDataUtils.getCurDayTotalSeconds() - 180;
         Sdk("\"msgType\":0,\"adType\":1,\"adPlace\":1,\"hasAd\":1");
         Game.Do("click Canvas/commonTip/tip/sureButton");
         Assert.Equal("cc({\"adType\":1,\"adPlace\":1})", Player.SdkCalls.Last());
