@@ -94,7 +94,7 @@ public class ArchiveMgr : MonoBehaviour {
                 engineInfo.beltLv = 1;
                 engineInfo.earnLv = 5;
                 engineInfo.productivityLv = 5;
-                engineInfo.state = 2;
+                engineInfo.state = BeltState.unlock;
                 curArchive.engineDic.Add(i + 1, engineInfo);
             }
 			curArchive.buffLst = new List<EventBuffInfo>();

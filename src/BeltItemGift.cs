@@ -18,7 +18,7 @@ public class BeltItemGift : BeltItemBase
     /// </summary>
     public override void sell()
     {
-        engine.sellItem(6);
+        engine.sellItem(Config.mysteriousGift_priceScale);
         BeltScroll.getInst().beltPool.Despawn(transform);
     }
 }

@@ -43,7 +43,7 @@ public class BeltUnLockUI : MonoBehaviour {
             // The coin button rechecks the level, since a click can come before the half-second
             // refresh disables it.
             if (openLv <=  GameMgr.getInst().level) {
-                info.state = 2;
+                info.state = BeltState.unlock;
                 PlatformHelper.getInst().umengLevel(1, info.id - 1);
                 PlatformHelper.getInst().umengLevel(2, info.id);
                 if (info.id == 6 || info.id == 12 || info.id == 20) {
@@ -70,7 +70,7 @@ public class BeltUnLockUI : MonoBehaviour {
                     // Each watched ad counts once; the line unlocks when the count reaches the
                     // number the label shows, needAdsNum.
                     if (info.unlockAdsNum >= needAdsNum) {
-                        info.state = 2;
+                        info.state = BeltState.unlock;
                         PlatformHelper.getInst().umengLevel(1, info.id - 1);
                         PlatformHelper.getInst().umengLevel(2, info.id);
                         BeltScroll.getInst().unlockEngine(info.id, openLv);

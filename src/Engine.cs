@@ -103,7 +103,7 @@ public class Engine : MonoBehaviour {
 
 		this.engineUI.initUI (this.info, this.openLv, this);
 
-		if (this.info != null && this.info.state == 2) {
+		if (this.info != null && this.info.state == BeltState.unlock) {
 
 			itemInName = "emoji" + id + "_" + 1;
 			itemOutName = "emoji" + id + "_" + 2;
@@ -153,7 +153,7 @@ public class Engine : MonoBehaviour {
 			return false;
 		}
 
-		if (info.state != 2) {
+		if (info.state != BeltState.unlock) {
 			return false;
 		}
 		if (!reachedMaxCount ()) {
@@ -281,7 +281,7 @@ public class Engine : MonoBehaviour {
 	}
 
 	public bool isUnlock(){
-		if (info != null && info.state == 2) {
+		if (info != null && info.state == BeltState.unlock) {
 			return true;
 		} else {
 			return false;

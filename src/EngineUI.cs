@@ -58,7 +58,7 @@ public class EngineUI : MonoBehaviour {
 
 			lockTr.Find ("Text").GetComponent<Text> ().text = "LV " + openLv;
 			lockTr.position = lockTr.position + new Vector3 (0.5f, 0, 0);
-		} else if (info.state == 2) {
+		} else if (info.state == BeltState.unlock) {
 			if (canlockTr) {
 				Destroy (canlockTr.gameObject);
 			}

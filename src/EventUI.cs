@@ -305,7 +305,7 @@ public class EventUI : MonoBehaviour
                 GameUIMgr.getInst().openTip(TipType.eventStatueTip, (state) =>
                 {
 
-                },1100);
+                },Config.mysteriousStatue_awardTime);
 
                 break;
             case gameEventType.productivityAccelerate:
@@ -314,44 +314,44 @@ public class EventUI : MonoBehaviour
                     createBuffItem(info);
                     // Restoring sets the same productivity and x3 sell price as a new grant;
                     // removeBuffItem undoes the price with 1/3, so the two paths must stay in step.
-                    BeltScroll.getInst().setProductivityScale(620f, 0);
-                    BeltScroll.getInst().setSellPriceScale(3f, 0,false);
+                    BeltScroll.getInst().setProductivityScale(Config.productivityAccelerate_speedScale, 0);
+                    BeltScroll.getInst().setSellPriceScale(Config.productivityAccelerate_priceScale, 0,false);
                 }
                 else
                 {
                     GameUIMgr.getInst().openTip(TipType.productivityAccelerate, (state) =>
                     {
                         createBuffItem(info);
-                        BeltScroll.getInst().setProductivityScale(620f, 0);
-                        BeltScroll.getInst().setSellPriceScale(3f, 0,false);
+                        BeltScroll.getInst().setProductivityScale(Config.productivityAccelerate_speedScale, 0);
+                        BeltScroll.getInst().setSellPriceScale(Config.productivityAccelerate_priceScale, 0,false);
                     });
                 }
                 break;
             case gameEventType.superAccelerate:
                 GameUIMgr.getInst().openTip(TipType.superAccelerate, (state) =>
                 {
-                    setSuperAccelerate(20f);
+                    setSuperAccelerate(Config.superAccelerate_time);
                 });
                 break;
             case gameEventType.virusAccelerate:
                 if (isStart)
                 {
                     createBuffItem(info);
-                    BeltScroll.getInst().setSpeedScale(5, 0);
+                    BeltScroll.getInst().setSpeedScale(Config.virusAccelerate_SpeedScale, 0);
                 }
                 else
                 {
                     GameUIMgr.getInst().openTip(TipType.virusAccelerate, (state) =>
                     {
                         createBuffItem(info);
-                        BeltScroll.getInst().setSpeedScale(5, 0);
+                        BeltScroll.getInst().setSpeedScale(Config.virusAccelerate_SpeedScale, 0);
                     });
                 }
                 break;
             case gameEventType.ads:
                 createBuffItem(info);
                 // The ads boost doubles the sell price; removeBuffItem reverses it with 0.5.
-                BeltScroll.getInst().setSellPriceScale(2, 0,false);
+                BeltScroll.getInst().setSellPriceScale(Config.bottomAds_priceScale, 0,false);
                 break;
             default:
                 break;
@@ -367,17 +367,17 @@ public class EventUI : MonoBehaviour
         cameraDrrect.enabled = true;
         radialBlurEffect.enabled = true;
         isSupperAccelerate = true;
-        BeltScroll.getInst().setProductivityScale(800f, 0);
-        BeltScroll.getInst().setSpeedScale(7, 0);
-        BeltScroll.getInst().setSellPriceScale(4,0,false);
+        BeltScroll.getInst().setProductivityScale(Config.superAccelerate_productScale, 0);
+        BeltScroll.getInst().setSpeedScale(Config.superAccelerate_speedScale, 0);
+        BeltScroll.getInst().setSellPriceScale(Config.superAccelerate_priceScale,0,false);
         DOTween.Sequence().AppendInterval(supperTime).AppendCallback(() =>
         {
             cameraDrrect.enabled = false;
             radialBlurEffect.enabled = false;
             isSupperAccelerate = false;
             // A productivity or virus boost still listed keeps its own scale.
-            BeltScroll.getInst().setProductivityScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.productivityAccelerate) ? 620f : 0, 0);
-            BeltScroll.getInst().setSpeedScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.virusAccelerate) ? 5 : 0, 0);
+            BeltScroll.getInst().setProductivityScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.productivityAccelerate) ? Config.productivityAccelerate_speedScale : 0, 0);
+            BeltScroll.getInst().setSpeedScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.virusAccelerate) ? Config.virusAccelerate_SpeedScale : 0, 0);
             BeltScroll.getInst().setSellPriceScale(0.25f, 0,false);
             int logNum = GameMgr.getInst().superAccelerateNum;
             // The rating prompt opens on every third super acceleration, counted by
@@ -425,11 +425,11 @@ public class EventUI : MonoBehaviour
                 break;
             case gameEventType.productivityAccelerate:
                 // A running super acceleration keeps its own scale.
-                BeltScroll.getInst().setProductivityScale(isSupperAccelerate ? 800f : 0, 0);
-                BeltScroll.getInst().setSellPriceScale(1f / 3, 0, false);
+                BeltScroll.getInst().setProductivityScale(isSupperAccelerate ? Config.superAccelerate_productScale : 0, 0);
+                BeltScroll.getInst().setSellPriceScale(1f / Config.productivityAccelerate_priceScale, 0, false);
                 break;
             case gameEventType.virusAccelerate:
-                BeltScroll.getInst().setSpeedScale(isSupperAccelerate ? 7 : 0, 0);
+                BeltScroll.getInst().setSpeedScale(isSupperAccelerate ? Config.superAccelerate_speedScale : 0, 0);
                 break;
             case gameEventType.ads:
                 BeltScroll.getInst().setSellPriceScale(0.5f, 0,false);

@@ -346,7 +346,7 @@ public class GameMgr : MonoBehaviour
         {
             yield return new WaitForSeconds(1);
             playTime++;
-            if (playTime == 120)
+            if (playTime == Config.startEvaluateTime)
             {
                 GameUIMgr.getInst().autoOpenEvaluateUIWait();
             }
@@ -368,7 +368,7 @@ public class GameMgr : MonoBehaviour
         offLineBuffSecond = offLineSecond;
         Debug.Log(">>>>>>>>>>>>>>>>>setOfflineSecond:" + offLineSecond);
 
-        if (offLineSecond >= 120) //计算离线的时间buff
+        if (offLineSecond >= Config.offlineEarnSecond) //计算离线的时间buff
         {
             int curCount = buffLst.Count;
             // Only the last ads buff in the list counts. Its remaining time, capped at the offline
@@ -709,13 +709,13 @@ public class GameMgr : MonoBehaviour
         switch (type)
         {
             case gameEventType.mysteriousGift:
-                time = 60;
+                time = Config.mysteriousGift_time;
                 break;
             case gameEventType.productivityAccelerate:
-                time = 60;
+                time = Config.productivityAccelerate_time;
                 break;
             case gameEventType.virusAccelerate:
-                time = 60;
+                time = Config.virusAccelerate_time;
                 break;
             default:
                 return null;

@@ -90,7 +90,7 @@ public class TopPanelUI : MonoBehaviour
                     {
                         PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_2Click");
 					}
-				},GameMgr.getInst().level<3?2700:540);
+				},GameMgr.getInst().level<3?Config.upLvAwardTime:540);
 			}
 		});
 		adsUpBtn.onClick.AddListener(() =>
