@@ -145,8 +145,7 @@ public class BeltUnLockUI : MonoBehaviour {
             // 10,320,000.
             unlockGoldNum = 1032 * new BigInteger(10L).pow(info.id + 2 - 3);
         }
-        string str = GameMgr.getInst().getUnitOnePointString(unlockGoldNum);
-        return str;
+        return GameMgr.getInst().getUnitOnePointString(unlockGoldNum);
     }
     void adsBtnInteractable(bool b) {
         adsBtn.interactable = b;

@@ -212,7 +212,7 @@ public class Engine : MonoBehaviour {
 	/// is 1 when the combined multiplier is above 1.
 	/// </summary>
 	public void sellItem(int scale = 1) {
-		sellgold = sellPrice * (BigInteger)(scale) * (BigInteger)sellScale;
+		sellgold = sellPrice * scale * sellScale;
 		GameMgr.getInst().addGold(sellgold, true);
 		this.sellCount++;
 		FlyGold gd = getPoolFlyGold ();

@@ -104,11 +104,10 @@ public class EngineUI : MonoBehaviour {
 			unlockGoldNum = 800000;
 		} else {
 			// For id 5 this is 1032 * 10^4 = 10,320,000; each further id adds a factor of ten.
-			unlockGoldNum = (BigInteger)1032 * new BigInteger (10L).pow (info.id + 2 - 3);
+			unlockGoldNum = 1032 * new BigInteger (10L).pow (info.id + 2 - 3);
 		}
 
-		string gold = GameMgr.getInst ().getUnitOnePointString(unlockGoldNum);
-		return gold;
+		return GameMgr.getInst ().getUnitOnePointString(unlockGoldNum);
 	}
 
 	public void updateUI() {

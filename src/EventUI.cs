@@ -111,7 +111,6 @@ public class EventUI : MonoBehaviour
 
     private void subscriptionEventUpdate()
     {
-        List<EventBuffInfo> buffLst = GameMgr.getInst().buffLst;
         EventBuffInfo info = GameMgr.getInst().getEventBuffByType(gameEventType.ads);
         if (GameMgr.getInst().subscriptionState)
         {

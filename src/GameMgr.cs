@@ -554,8 +554,7 @@ public class GameMgr : MonoBehaviour
     /// </summary>
     public float getUpLevelBarValue()
     {
-        float value = getIntByUnit(maxExp - needExp, expUnit) * 1.0f / getIntByUnit(maxExp, expUnit);
-        return value;
+        return getIntByUnit(maxExp - needExp, expUnit) * 1.0f / getIntByUnit(maxExp, expUnit);
     }
 
     public void upGradeEngine(int id, BeltUpType type, int upLvNum, BigInteger gold)
@@ -600,15 +599,15 @@ public class GameMgr : MonoBehaviour
         BigInteger gold;
         if (type == BeltUpType.earn)
         {
-            gold = (BigInteger)(long)(10f * Mathf.Pow(lv, 2) + 50 * lv + 250); //加力
+            gold = (long)(10f * Mathf.Pow(lv, 2) + 50 * lv + 250); //加力
         }
         else if (type == BeltUpType.productivity)
         {
-            gold = (BigInteger)(long)(8 * Mathf.Pow(lv, 2) + 20 * lv + 200);
+            gold = (long)(8 * Mathf.Pow(lv, 2) + 20 * lv + 200);
         }
         else
         {
-            gold = (BigInteger)(long)(8 * Mathf.Pow(lv, 2) + 10 * lv + 50); //网速
+            gold = (long)(8 * Mathf.Pow(lv, 2) + 10 * lv + 50); //网速
         }
 
         if (id != 1)
@@ -823,8 +822,8 @@ public class GameMgr : MonoBehaviour
     {
         // The price is 100 per earn level, multiplied by 10^(id-1). For example, lv 3 on machine 3
         // gives 30,000. The int multiplication overflows when lv is above about 21 million.
-        if (id == 1) return (BigInteger)(100 * lv);
-        return (BigInteger)(100 * lv) * new BigInteger(10).pow(id - 1);
+        if (id == 1) return 100 * lv;
+        return 100 * lv * new BigInteger(10).pow(id - 1);
     }
 
     /// <summary>
@@ -852,7 +851,7 @@ public class GameMgr : MonoBehaviour
             BigInteger price = getSellPrice(info.id, info.earnLv);
             BigInteger curProductivity = getProductivity(info.productivityLv);
 
-            return price * curProductivity * (BigInteger)times / new BigInteger(4 * 60);
+            return price * curProductivity * times / new BigInteger(4 * 60);
         }
         return new BigInteger(0);
     }
@@ -873,8 +872,7 @@ public class GameMgr : MonoBehaviour
     /// <returns></returns>
     public BigInteger getBigInteger(int num, int unitNum)
     {
-        BigInteger bigNum = (BigInteger)num * new BigInteger(10).pow(unitNum * 3);
-        return bigNum;
+        return num * new BigInteger(10).pow(unitNum * 3);
     }
 
     /// <summary>
@@ -963,8 +961,7 @@ public class GameMgr : MonoBehaviour
     /// <returns></returns>
     public int getIntByUnit(BigInteger bigNum, int unit)
     {
-        int num = (bigNum / new BigInteger(10).pow(unit * 3)).IntValue();
-        return num;
+        return (bigNum / new BigInteger(10).pow(unit * 3)).IntValue();
     }
 
     public bool hasRemoveAds()

@@ -31,7 +31,7 @@ public class MaterialMachine : Mechanism {
 
 	// Use this for initialization
 	void Start () {
-		oneTime = 60.0f / (float)(createCountMinute);
+		oneTime = 60.0f / createCountMinute;
 		getEngine();
 	}
 

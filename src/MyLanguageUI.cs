@@ -60,8 +60,7 @@ public class MyLanguageUI : BaseUI
             Debug.Log(">>>>>>>>curlanguageStr:" + curlanguageStr);
             if (languageNameValue.ContainsKey(curlanguageStr))
             {
-                int tempLanguageID = languageNameValue[curlanguageStr];
-                onClickBtn(tempLanguageID);
+                onClickBtn(languageNameValue[curlanguageStr]);
             }
             else
             {
@@ -93,11 +92,10 @@ public class MyLanguageUI : BaseUI
             langTR.Find("gou").gameObject.SetActive(false);
             langTR.Find("Text").GetComponent<Text>().color = new Color(1, 1, 1);
         }
-        int curIndex = id;
         choiceTR.Find("gou").gameObject.SetActive(true);
         choiceTR.Find("Text").GetComponent<Text>().color = new Color(0.258f, 0.439f, 0.196f);
-        PlayerPrefs.SetInt("languageID", curIndex);
-        GameDataMgr.getInst().languageID = curIndex;
+        PlayerPrefs.SetInt("languageID", id);
+        GameDataMgr.getInst().languageID = id;
         // The event is raised here too, so the choice from Start also updates other listeners.
         if (GameMgr.getInst().languageEvent != null)
         {

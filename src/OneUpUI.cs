@@ -125,7 +125,7 @@ public class OneUpUI : MonoBehaviour {
 			}
 		}
 
-		GameMgr.getInst().upGradeEngine(id, type, upNum, (BigInteger)0);
+		GameMgr.getInst().upGradeEngine(id, type, upNum, 0);
 	}
 
 	/// <summary>

@@ -84,8 +84,7 @@ public class SDKSupervisorDemo : SDKSupervisor
 
     private int CaculateUnluck()
     {
-        int i = 0;
-        return i;
+        return 0;
     }
 
     void Awake()

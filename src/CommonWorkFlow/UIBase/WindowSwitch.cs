@@ -345,7 +345,7 @@ namespace CommonWorkFlow.UIBase
                     {
                         if ("BuildFuncPanel" != sName)
                         {
-                            var temp = preStack.Pop();
+                            preStack.Pop();
                         }
                         else
                         {
