@@ -24,13 +24,13 @@ public class BinarySaver
         // or truncated file, makes Deserialize throw SerializationException: the file is then
         // closed and refused with null, as one of another type.
         formatter.Binder = new ArchiveBinder();
-         Archive classA = null;
-        object classB = null;
-        try { classB = formatter.Deserialize(fs); } catch (SerializationException) { }
+         Archive archive = null;
+        object deserialized = null;
+        try { deserialized = formatter.Deserialize(fs); } catch (SerializationException) { }
         // Exact type match, so a subclass of Archive is also refused.
-        if (classB != null && classB.GetType() == typeof(Archive))
+        if (deserialized != null && deserialized.GetType() == typeof(Archive))
         {
-            classA = classB as Archive;
+            archive = deserialized as Archive;
         }
         else
         {
@@ -39,7 +39,7 @@ public class BinarySaver
             return null;
         }
         fs.Close();
-        return classA;
+        return archive;
     }
 
     public bool hasFile(string fileName)

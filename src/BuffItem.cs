@@ -8,7 +8,7 @@ public class BuffItem : MonoBehaviour {
 	private Image bar,icon;
 	[HideInInspector]public EventBuffInfo info;
 	private int totalTime;
-	private int h,s;
+	private int minutes,seconds;
 	private string timeStr = string.Empty;
 	void Awake() {
 		timeTxt = transform.Find ("timeTxt").GetComponent<Text> ();
@@ -71,17 +71,17 @@ public class BuffItem : MonoBehaviour {
 	}
 
 	void updateTime() {
-		// Despite the name h holds minutes, so 754 seconds displays as 12:34.
-		h = info.times / 60;
-		s = info.times % 60;
-		if (h < 10 && s < 10) {
-			timeTxt.text = "0" + h + ":0" +s;
-		} else if (h<10) {
-			timeTxt.text = "0" + h + ":" +s;
-		} else if (s < 10) {
-			timeTxt.text = h + ":0" + s;
+		// 754 seconds displays as 12:34.
+		minutes = info.times / 60;
+		seconds = info.times % 60;
+		if (minutes < 10 && seconds < 10) {
+			timeTxt.text = "0" + minutes + ":0" +seconds;
+		} else if (minutes<10) {
+			timeTxt.text = "0" + minutes + ":" +seconds;
+		} else if (seconds < 10) {
+			timeTxt.text = minutes + ":0" + seconds;
 		} else {
-			timeTxt.text = h + ":" +  s;
+			timeTxt.text = minutes + ":" +  seconds;
 		}
 	}
 	//移除事件物体

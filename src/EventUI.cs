@@ -27,12 +27,12 @@ public class EventUI : MonoBehaviour
     private gameEventType curEventType;//当前事件类型
     private bool isSupperAccelerate = false;
 
-    private BloomEffect cameraDrrect;
+    private BloomEffect bloomEffect;
     private RadialBlurEffect2 radialBlurEffect;
 
     void Start()
     {
-        cameraDrrect = Camera.main.GetComponent<BloomEffect>();
+        bloomEffect = Camera.main.GetComponent<BloomEffect>();
         radialBlurEffect = Camera.main.GetComponent<RadialBlurEffect2>();
 
         eventBtn = transform.Find("eventBtn").GetComponent<Button>();
@@ -363,7 +363,7 @@ public class EventUI : MonoBehaviour
     /// </summary>
     public void setSuperAccelerate(float supperTime)
     {
-        cameraDrrect.enabled = true;
+        bloomEffect.enabled = true;
         radialBlurEffect.enabled = true;
         isSupperAccelerate = true;
         BeltScroll.getInst().setProductivityScale(Config.superAccelerate_productScale, 0);
@@ -371,7 +371,7 @@ public class EventUI : MonoBehaviour
         BeltScroll.getInst().setSellPriceScale(Config.superAccelerate_priceScale,0,false);
         DOTween.Sequence().AppendInterval(supperTime).AppendCallback(() =>
         {
-            cameraDrrect.enabled = false;
+            bloomEffect.enabled = false;
             radialBlurEffect.enabled = false;
             isSupperAccelerate = false;
             // A productivity or virus boost still listed keeps its own scale.

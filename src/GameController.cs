@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour
     {
         _instance = this;
         _webRequestMonitor = this.GetComponent<WebRequestMonitor>();
-        Application.targetFrameRate = TimeHelper.GameIndex;
+        Application.targetFrameRate = TimeHelper.TargetFrameRate;
 
         // targetFrameRate only takes effect with vSync off; otherwise Unity follows the display
         // refresh.
@@ -53,7 +53,7 @@ public class GameController : MonoBehaviour
 
     void OnLocalLoop( )
     {
-        mLogicScheduler.OnLoginLoop(mLogicLoopIndex);
+        mLogicScheduler.OnLogicLoop(mLogicLoopIndex);
     }
 
     void LoadDB()

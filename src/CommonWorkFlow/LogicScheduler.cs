@@ -37,7 +37,7 @@ namespace CommonWorkFlow
         /// Due actions leave the list before they run, so an action may schedule itself again
         /// under its own key; the new entry starts counting on the next frame.
         /// </summary>
-        public void OnLoginLoop(int frameIndex)
+        public void OnLogicLoop(int frameIndex)
         {
             float deltaTime = Time.deltaTime;
             for (int i = 0; i < items.Count; i++)

@@ -7,7 +7,7 @@ namespace CommonWorkFlow
         /// <summary>
         /// Target frame rate.
         /// </summary>
-        public const int GameIndex = 60;
+        public const int TargetFrameRate = 60;
 
         public static DateTime GetCurrentTime()
         {
