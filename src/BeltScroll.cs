@@ -46,7 +46,7 @@ public class BeltScroll : MonoBehaviour {
 
     private BigInteger hideEarnGold;
 
-    private int tototalMechanicsCount = 0;
+    private int totalMechanicsCount = 0;
     private int engineCount = 0;
 
     private ScrollMove scrollMove;
@@ -345,9 +345,9 @@ public class BeltScroll : MonoBehaviour {
         } else {
             Transform item = Instantiate(beltMechanismDic[name]);
             item.SetParent(parentTr);
-            tototalMechanicsCount++;
+            totalMechanicsCount++;
             Mechanism m = item.GetComponent<Mechanism>();
-            m.curCout = tototalMechanicsCount;
+            m.curCount = totalMechanicsCount;
             return m;
         }
     }
@@ -356,7 +356,7 @@ public class BeltScroll : MonoBehaviour {
         poolMechanisms[itemName].Add(mc);
         mc.pause();
         // Pooled mechanisms are parked far off screen, each on its own row, so they never overlap.
-        mc.transform.position = new Vector3(10000, mc.curCout * 100, 0);
+        mc.transform.position = new Vector3(10000, mc.curCount * 100, 0);
     }
 
     public static BeltScroll getInst() {

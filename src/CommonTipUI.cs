@@ -198,7 +198,7 @@ public class CommonTipUI : BaseUI {
 			break;
 		}
 		// Plays the pop-in from 0.35 to full scale.
-		startAtion();
+		startAnimation();
 	}
 
 	public void showOffLineTip() {
@@ -247,14 +247,14 @@ public class CommonTipUI : BaseUI {
 			btnEarnVip.gameObject.SetActive (true);
 			btnEarn.gameObject.SetActive (false);
 			btnEarn2.gameObject.SetActive (false);
-			int ceof = 1;
+			int coef = 1;
 			if (curTipType == TipType.offLineTip) {
-				ceof = 3;
+				coef = 3;
 			} else {
-				ceof = 2;
+				coef = 2;
 			}
-			btnEarnVip.Find ("Text").GetComponent<Text>().text = "VIP "+ceof+"x";
-			btnEarnBgVip.Find ("earnTxt").GetComponent<Text> ().text = GameMgr.getInst().getUnitOnePointString(goldNum*ceof);
+			btnEarnVip.Find ("Text").GetComponent<Text>().text = "VIP "+coef+"x";
+			btnEarnBgVip.Find ("earnTxt").GetComponent<Text> ().text = GameMgr.getInst().getUnitOnePointString(goldNum*coef);
 		} else {
 			btnEarnVip.gameObject.SetActive (false);
 			btnEarn.gameObject.SetActive (true);
@@ -269,12 +269,12 @@ public class CommonTipUI : BaseUI {
 			Resources.Load ("Icon/" + path, typeof(Sprite)) as Sprite;
 	}
 
-	public void showAtion(int languageID, Action<int> callBack) {
-		startAtion();
+	public void showAnimation(int languageID, Action<int> callBack) {
+		startAnimation();
 	}
 
 
-	void startAtion() {
+	void startAnimation() {
 		tip.localScale = new Vector3(0.35f,0.35f, 1f);
 		// SetUpdate(true) keeps the tween running even when time scale is 0.
 		DOTween.Sequence().Append(tip.DOScale(1f,0.4f).SetEase(Ease.OutBack)).SetUpdate(true);

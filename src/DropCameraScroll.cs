@@ -10,7 +10,7 @@ public class DropCameraScroll : UIBehaviour
 
     float tempMin,tempMax, D_value, MaxTop = 97, NormalTop, D_value_top;
     Camera mainCamera;
-    Vector3 _caneraVec = new Vector3(0f, 0f, 0f);
+    Vector3 _cameraVec = new Vector3(0f, 0f, 0f);
     protected override void Awake()
     {
         scrollRect = GetComponent<ScrollRect>();
@@ -26,10 +26,10 @@ public class DropCameraScroll : UIBehaviour
     void OnScrolled(Vector2 pos) {
         // The ratio is content offset over 24542; the camera y follows a curve of it squared. With
         // NormalTop 0 and ratio 0.5, y = 97 - 97*0.25 = 72.75.
-        float Heitcha = scrollRect.content.anchoredPosition.y / D_value;
-        float heitchaTen = D_value_top * Heitcha;
-        _caneraVec.y = D_value_top - (heitchaTen * Heitcha) + NormalTop;
-        mainCamera.transform.position = _caneraVec;
+        float ratio = scrollRect.content.anchoredPosition.y / D_value;
+        float scaledRatio = D_value_top * ratio;
+        _cameraVec.y = D_value_top - (scaledRatio * ratio) + NormalTop;
+        mainCamera.transform.position = _cameraVec;
     }
 
 }

@@ -24,7 +24,7 @@ public class FlyGold : MonoBehaviour
         oriPos = rectTransform.anchoredPosition;
     }
 
-    public void fly(string priceStr,Action ation,int num,int colorType = 0)
+    public void fly(string priceStr,Action action,int num,int colorType = 0)
     {
         // The x position is always 642; only y comes from the starting position, 50 units above
         // it.
@@ -60,7 +60,7 @@ public class FlyGold : MonoBehaviour
             DOTween.Sequence().AppendInterval(0.4f).AppendCallback(() =>
             {
                 // The callback is called without a null check, so callers must pass one.
-                ation();
+                action();
             }).SetUpdate(true);
         });
 

@@ -16,7 +16,7 @@ public class Mechanism : MonoBehaviour {
 	[HideInInspector]
 	public int engineId;
 	[HideInInspector]
-	public int curCout = 0;
+	public int curCount = 0;
 
 	public virtual void Drive() {
 	}

@@ -57,9 +57,9 @@ public class SDKSupervisorDemo : SDKSupervisor
     /// <summary>
     /// Cooldown counter; reset to 30 when it expires.
     /// </summary>
-    private int ScreenASDShowCD = 30;
+    private int ScreenADSShowCD = 30;
 
-    private bool CanScreenASDShow = true;
+    private bool CanScreenADSShow = true;
 
     /// <summary>
     /// Counts down by rescheduling itself with a 1f delay. The first decrement is immediate, so
@@ -67,11 +67,11 @@ public class SDKSupervisorDemo : SDKSupervisor
     /// </summary>
     private void loopAdsShowCD()
     {
-        ScreenASDShowCD--;
-        if (ScreenASDShowCD <= 0)
+        ScreenADSShowCD--;
+        if (ScreenADSShowCD <= 0)
         {
-            ScreenASDShowCD = 30;
-            CanScreenASDShow = true;
+            ScreenADSShowCD = 30;
+            CanScreenADSShow = true;
         }
         else
         {
@@ -166,7 +166,7 @@ public class SDKSupervisorDemo : SDKSupervisor
             }
             else
             {
-                if (!CanScreenASDShow)
+                if (!CanScreenADSShow)
                 {
                     return;
                 }
@@ -176,7 +176,7 @@ public class SDKSupervisorDemo : SDKSupervisor
                     {
                         return;
                     }
-                    CanScreenASDShow = false;
+                    CanScreenADSShow = false;
                     loopAdsShowCD();
                 }
             }

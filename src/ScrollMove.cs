@@ -155,12 +155,12 @@ public class ScrollMove : MonoBehaviour {
   }
 
   /// <summary>
-  /// With ation, an overshoot first tweens |deltaY| further out, then eases back to the edge. Id
+  /// With tween, an overshoot first tweens |deltaY| further out, then eases back to the edge. Id
   /// 998 ties it to the Kill on touch-down.
   /// </summary>
-  void checkOutline (bool ation = false) {
+  void checkOutline (bool tween = false) {
 
-    if (ation) {
+    if (tween) {
       // Only the latest spring-back runs: one started on an earlier frame of the drag stops here.
       DOTween.Kill(998);
       if (mainCameraTr.position.y < dragMinY) {

@@ -9,7 +9,7 @@ public class SecretUI : BaseUI
     public GameObject startUI;
 	public GameObject dataMgrUI;
 
-	System.Action thisAtion;
+	System.Action thisAction;
 	
  	void Start()
     {
@@ -20,9 +20,9 @@ public class SecretUI : BaseUI
     /// Stores the callback that buttons 0 and 2 run after hiding the panel, so it must be set
     /// before either can be clicked.
     /// </summary>
-    public void showStart(System.Action ation)
+    public void showStart(System.Action action)
     {
-        thisAtion = ation;
+        thisAction = action;
         startUI.SetActive(true);
         dataMgrUI.SetActive(false);
         startUI.transform.Find("askbg").gameObject.SetActive(true);
@@ -44,7 +44,7 @@ public class SecretUI : BaseUI
             // The panel is hidden before the callback runs, so the callback may open other UI on
             // top.
             close();
-            thisAtion();
+            thisAction();
         }
         else if (btnType == 1)
         {
@@ -62,7 +62,7 @@ public class SecretUI : BaseUI
         else if (btnType == 2)
         {
             close();
-            thisAtion();
+            thisAction();
         }
         else if (btnType == 3)
         {

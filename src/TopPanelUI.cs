@@ -28,7 +28,7 @@ public class TopPanelUI : MonoBehaviour
 			GameUIMgr.getInst().openSetUI();
             MusicControl.getInst().playSound(soundType.buttonClick);
         });
-		setAdsRanmdomBarCount();
+		setAdsRandomBarCount();
 		setUpbtnInteractable(false);
 		upBtn.transform.Find("saoguang_01").gameObject.SetActive(false);
 		upBtn.onClick.AddListener(() =>
@@ -37,7 +37,7 @@ public class TopPanelUI : MonoBehaviour
 			if (GameMgr.getInst().upGradeLevel())
 			{
                 MusicControl.getInst().playSound(soundType.buttonClick);
-                setAdsRanmdomBarCount();
+                setAdsRandomBarCount();
 				GameMgr.getInst().lvOnlineTime = 0;
                 if (GameMgr.getInst().guideIndex == 2 && GameUIMgr.getInst().guide.isGuiding())
                 {
@@ -136,7 +136,7 @@ public class TopPanelUI : MonoBehaviour
         GameMgr.getInst().subscriptionEvent += updateSubscription;
 	}
 
-	void setAdsRanmdomBarCount()
+	void setAdsRandomBarCount()
 	{
 		canAdsBarCount = Random.Range(0.2f, 0.5f);
 	}
