@@ -236,17 +236,17 @@ public class BeltScroll : MonoBehaviour {
             // gets a touch effect at the same offset from its line.
             if (GameMgr.getInst().subscriptionState) {
                 allAccelerate = true;
-                float activeEngineDetalY = touchPos.y - curAccelerEngine.transform.position.y;
+                float activeEngineDeltaY = touchPos.y - curAccelerEngine.transform.position.y;
                 foreach (Engine engine in allEngines.Values) {
                     if (engine.isUnlock()) {
                         if (engine.gameObject.activeSelf) {
                             engine.beltIn.accelerateSpeed(true, deltaX);
                             if (!touchEffectDir.ContainsKey(engine.id)) {
                                 Transform effectTr = Instantiate(touchEffectTr);
-                                effectTr.position = new Vector3(touchPos.x-0.3f, engine.transform.position.y + activeEngineDetalY, 0);
+                                effectTr.position = new Vector3(touchPos.x-0.3f, engine.transform.position.y + activeEngineDeltaY, 0);
                                 touchEffectDir.Add(engine.id, effectTr);
                             } else {
-                                touchEffectDir[engine.id].position = new Vector3(touchPos.x - 0.3f, engine.transform.position.y + activeEngineDetalY, 0);
+                                touchEffectDir[engine.id].position = new Vector3(touchPos.x - 0.3f, engine.transform.position.y + activeEngineDeltaY, 0);
                             }
                         }
                     }

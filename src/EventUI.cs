@@ -25,7 +25,7 @@ public class EventUI : MonoBehaviour
 
     private Image icon;//事件按钮icon
     private gameEventType curEventType;//当前事件类型
-    private bool isSupperAccelerate = false;
+    private bool isSuperAccelerate = false;
 
     private BloomEffect bloomEffect;
     private RadialBlurEffect2 radialBlurEffect;
@@ -171,7 +171,7 @@ public class EventUI : MonoBehaviour
         yield return new WaitForSeconds(waitEventTime);
         // Below level 2, or while super acceleration runs, no event is made and the wait simply
         // restarts with the normal gap.
-        if (GameMgr.getInst().level >= 2 && !isSupperAccelerate)
+        if (GameMgr.getInst().level >= 2 && !isSuperAccelerate)
         {
             if (GameMgr.getInst().guideIndex == 4)
             {
@@ -218,7 +218,7 @@ public class EventUI : MonoBehaviour
         barAdsWait = false;
         // While super acceleration or the subscriber super button is active, the offer is skipped
         // and the timer restarts.
-        if (GameUIMgr.getInst().subscriptionUI.vipSupperBtnActive() || isSupperAccelerate)
+        if (GameUIMgr.getInst().subscriptionUI.vipSuperBtnActive() || isSuperAccelerate)
         {
             startEventTime(gapEventTime);
             return;
@@ -361,19 +361,19 @@ public class EventUI : MonoBehaviour
     /// Multipliers stack: the price is multiplied by 4 now and by 0.25 at the end, so it returns to
     /// its old value only if nothing else changed it meanwhile.
     /// </summary>
-    public void setSuperAccelerate(float supperTime)
+    public void setSuperAccelerate(float superTime)
     {
         bloomEffect.enabled = true;
         radialBlurEffect.enabled = true;
-        isSupperAccelerate = true;
+        isSuperAccelerate = true;
         BeltScroll.getInst().setProductivityScale(Config.superAccelerate_productScale, 0);
         BeltScroll.getInst().setSpeedScale(Config.superAccelerate_speedScale, 0);
         BeltScroll.getInst().setSellPriceScale(Config.superAccelerate_priceScale,0,false);
-        DOTween.Sequence().AppendInterval(supperTime).AppendCallback(() =>
+        DOTween.Sequence().AppendInterval(superTime).AppendCallback(() =>
         {
             bloomEffect.enabled = false;
             radialBlurEffect.enabled = false;
-            isSupperAccelerate = false;
+            isSuperAccelerate = false;
             // A productivity or virus boost still listed keeps its own scale.
             BeltScroll.getInst().setProductivityScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.productivityAccelerate) ? Config.productivityAccelerate_speedScale : 0, 0);
             BeltScroll.getInst().setSpeedScale(buffLstTr.Exists(t => t.GetComponent<BuffItem>().info.type == gameEventType.virusAccelerate) ? Config.virusAccelerate_SpeedScale : 0, 0);
@@ -424,11 +424,11 @@ public class EventUI : MonoBehaviour
                 break;
             case gameEventType.productivityAccelerate:
                 // A running super acceleration keeps its own scale.
-                BeltScroll.getInst().setProductivityScale(isSupperAccelerate ? Config.superAccelerate_productScale : 0, 0);
+                BeltScroll.getInst().setProductivityScale(isSuperAccelerate ? Config.superAccelerate_productScale : 0, 0);
                 BeltScroll.getInst().setSellPriceScale(1f / Config.productivityAccelerate_priceScale, 0, false);
                 break;
             case gameEventType.virusAccelerate:
-                BeltScroll.getInst().setSpeedScale(isSupperAccelerate ? Config.superAccelerate_speedScale : 0, 0);
+                BeltScroll.getInst().setSpeedScale(isSuperAccelerate ? Config.superAccelerate_speedScale : 0, 0);
                 break;
             case gameEventType.ads:
                 BeltScroll.getInst().setSellPriceScale(0.5f, 0,false);

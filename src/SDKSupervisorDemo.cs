@@ -109,7 +109,7 @@ public class SDKSupervisorDemo : SDKSupervisor
         // Messages arriving before this point have no handler.
         _androidSDKMsgHandler = this.gameObject.AddComponent<AndroidSDKMsgHandler>();
 
-        DeployUsefullFunc();
+        DeployUsefulFunc();
         DeployStatistical();
     }
 
@@ -130,7 +130,7 @@ public class SDKSupervisorDemo : SDKSupervisor
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent(strArgs, eventValue);
     }
 
-    public override void DeployUsefullFunc()
+    public override void DeployUsefulFunc()
     {
         // All ad replies arrive under "receivedAdMsg" and are routed by msgType.
         _androidSDKMsgHandler.DeployReceiveFunc( "receivedAdMsg", receivedAdMsg);

@@ -82,7 +82,7 @@ public class SubscriptionUI : MonoBehaviour
 		setSubscriptionAward(true, true);
     }
 
-	public bool vipSupperBtnActive()
+	public bool vipSuperBtnActive()
 	{
 		return vipBtn.gameObject.activeSelf;
 	}

@@ -10,7 +10,7 @@ namespace CommonWorkFlow
     public struct TimerCounter
     {
         private string logTag;
-        private DateTime orginTime;
+        private DateTime originTime;
         private float threshold;
         /// <summary>
         /// 构造函数
@@ -18,7 +18,7 @@ namespace CommonWorkFlow
         public TimerCounter(string logTag, float threshold = 0f)
         {
             this.logTag = logTag;
-            this.orginTime = TimeHelper.GetCurrentTime();
+            this.originTime = TimeHelper.GetCurrentTime();
             this.threshold = threshold;
         }
 
@@ -30,7 +30,7 @@ namespace CommonWorkFlow
             // A default-constructed struct skips the constructor and measures from
             // DateTime.MinValue.
             DateTime date = TimeHelper.GetCurrentTime();
-            TimeSpan timeSpan = date - this.orginTime;
+            TimeSpan timeSpan = date - this.originTime;
             var ms = timeSpan.TotalMilliseconds;
             // Timings under the threshold are not logged.
             if (ms < threshold) { return; }

@@ -37,7 +37,7 @@ namespace CommonWorkFlow.SDKManager
             
         }
 
-        public virtual void DeployUsefullFunc()
+        public virtual void DeployUsefulFunc()
         {
             
         }
